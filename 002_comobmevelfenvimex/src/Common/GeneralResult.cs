@@ -1,0 +1,11 @@
+namespace com.obmevel.fenvimex.Common
+{
+    /// <summary>
+    /// Pairs a status code with a payload. The class constraint lets InternalObject be null.
+    /// </summary>
+    public class GeneralResult<T> where T : class
+    {
+        public int Res { get; set; }
+        public T InternalObject { get; set; }
+    }
+}

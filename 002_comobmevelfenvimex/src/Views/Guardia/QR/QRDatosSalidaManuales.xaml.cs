@@ -1,0 +1,101 @@
+using com.obmevel.fenvimex.ViewModels.Guardia.QR;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace com.obmevel.fenvimex.Views.Guardia.QR
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class QRDatosSalidaManuales : ContentPage
+    {
+        /// <summary>
+        /// Characters rejected by OnTextChangedToUppercase; the space is included, so blanks cannot
+        /// be typed either.
+        /// </summary>
+        private const string specialCharacters = "'/\\%*‘:;.$£&#^@|?+=<>\\\"_()!¡¿{} ";
+        private QRDatosSalidaManualesViewModel viewModel;
+
+        public QRDatosSalidaManuales()
+        {
+            InitializeComponent();
+            // The view model comes from the BindingContext declared in XAML, so it is null if that
+            // binding is missing or of another type.
+            viewModel = BindingContext as QRDatosSalidaManualesViewModel;
+            viewModel.PreguntarConfirmacion = OnPreguntarConfirmacion;
+            viewModel.MostrarMensaje = OnMostrarMensaje;
+        }
+
+        private async Task OnMostrarMensaje(string mensaje)
+        {
+            await DisplayAlert("Atención", mensaje, "Ok");
+        }
+
+        private async Task<bool> OnPreguntarConfirmacion(string mensaje)
+        {
+            return await DisplayAlert("Confirmar", mensaje, "Sí", "No");
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Data is requested on every appearance, not once, and only when the command allows
+            // it.
+            if (viewModel != null && viewModel.GetPageDataCommand.CanExecute(null))
+            {
+                viewModel.GetPageDataCommand.Execute(null);
+            }
+        }
+
+        private void OnCancelar(object sender, EventArgs e)
+        {
+            ValidarCancelacion();
+        }
+
+        private async Task ValidarCancelacion()
+        {
+            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+            {
+                await CancelarOperacion(this, new EventArgs());
+            }
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            base.OnBackButtonPressed();
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+                {
+                    await CancelarOperacion(this, new EventArgs());
+                }
+            });
+            // Returning true stops the default back navigation; leaving happens only through
+            // CancelarOperacion after the guard confirms.
+            return true;
+        }
+
+        private async Task CancelarOperacion(object sender, EventArgs e)
+        {
+            // The QR is removed before navigating so the access menu does not keep it.
+            viewModel.RemoveQR();
+            await Shell.Current.GoToAsync("//Accesos");
+        }
+
+        private void OnTextChangedToUppercase(object sender, TextChangedEventArgs e)
+        {
+            (sender as Entry).Text = e.NewTextValue.ToUpperInvariant();
+            if(!string.IsNullOrWhiteSpace(e.NewTextValue))
+            {
+                // Only the last character is dropped, on the assumption that a special character
+                // arrives as the newest keystroke; setting Text here raises this handler again
+                // with the shortened value.
+                bool match = e.NewTextValue.ToCharArray().All(x => !specialCharacters.Contains(x));
+
+                (sender as Entry).Text = match ? e.NewTextValue.ToUpperInvariant() : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+            }
+        }
+    }
+}
