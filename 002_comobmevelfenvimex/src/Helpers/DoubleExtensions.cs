@@ -1,5 +1,6 @@
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace com.obmevel.fenvimex.Helpers
 {

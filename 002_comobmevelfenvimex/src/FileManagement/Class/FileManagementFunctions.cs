@@ -1,5 +1,6 @@
 using com.obmevel.fenvimex.FileManagement.Interface;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace com.obmevel.fenvimex.FileManagement.Class
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using com.obmevel.fenvimex.FireBaseLog.Interface;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace com.obmevel.fenvimex.FireBaseLog.Class
 {

@@ -1,5 +1,6 @@
 using com.obmevel.fenvimex.FireBaseLog.Interface;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace com.obmevel.fenvimex.FireBaseLog.Class
 {

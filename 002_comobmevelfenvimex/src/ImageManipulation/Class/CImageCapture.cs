@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using com.obmevel.fenvimex.ImageManipulation.Interface;
 using Xamarin.Essentials;
 using System.Threading.Tasks;

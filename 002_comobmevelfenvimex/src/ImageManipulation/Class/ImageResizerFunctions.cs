@@ -1,6 +1,7 @@
 using com.obmevel.fenvimex.ImageManipulation.Interface;
 using SkiaSharp;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace com.obmevel.fenvimex.ImageManipulation.Class
 {

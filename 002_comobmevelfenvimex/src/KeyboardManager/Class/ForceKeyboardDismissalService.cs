@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using com.obmevel.fenvimex.KeyboardManager.Interface;
 
 namespace com.obmevel.fenvimex.KeyboardManager.Class
