@@ -7,5 +7,13 @@ namespace com.obmevel.fenvimex.Common
     {
         public int Res { get; set; }
         public T InternalObject { get; set; }
+
+        /// <summary>
+        /// Outcome of a call as read from Res; Success is GlobalConstants.OK.
+        /// </summary>
+        public enum ResultProcess
+        {
+            Success = 0
+        }
     }
 }

@@ -108,7 +108,7 @@ namespace com.obmevel.fenvimex.Models
 		/// Properties. A copy found there is moved into SecureStorage and removed from Properties.
 		/// Every storage failure is swallowed, so the result is the best value found, or null.
 		/// </summary>
-		private static async Task<string> ObtenerPasswordSesion(IDictionary<string, object> properties)
+		internal static async Task<string> ObtenerPasswordSesion(IDictionary<string, object> properties)
 		{
 			string password = null;
 			try

@@ -91,10 +91,9 @@ namespace com.obmevel.fenvimex.Views.Guardia
                     user = (string)properties["fenvimexusr"];
                 }
 
-                if (properties.ContainsKey("fenvimexpwd"))
-                {
-                    pwd = (string)properties["fenvimexpwd"];
-                }
+                // The login keeps the password in SecureStorage, so it is read the same way
+                // ExecuteFunction reads it.
+                pwd = await Models.ItemViewModelParent.ObtenerPasswordSesion(properties);
 
                 // A missing or empty user or password both count as unregistered.
                 if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(pwd))

@@ -5,6 +5,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
 {
     public partial class AgregarGuardia : ContentPage
     {
+        private Entry EntryNombre, EntryApellidoPaterno, EntryApellidoMaterno, EntryCorporacion;
 
         #region Init
         /// <summary>
@@ -30,7 +31,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE74A",
-                    FontFamily = (string)recursos["SyncFontIcons"],
+                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = 25,
                     Color = (Color)recursos["CommonTextColor"]
                 }
@@ -142,7 +143,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE708",
-                    FontFamily = (string)recursos["SyncFontIcons"],
+                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = 30,
                     Color = (Color)recursos["CommonTextColor"]
                 }
@@ -308,7 +309,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE72E",
-                    FontFamily = (string)recursos["SyncFontIcons"],
+                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                     Color = (Color)recursos["FontColorGreen"]
                 }
@@ -328,7 +329,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE76B",
-                    FontFamily = (string)recursos["SyncFontIcons"],
+                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                     Color = (Color)recursos["FontColorRed"]
                 }

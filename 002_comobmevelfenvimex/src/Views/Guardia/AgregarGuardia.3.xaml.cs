@@ -1,7 +1,5 @@
 using com.obmevel.fenvimex.Common;
 using com.obmevel.fenvimex.Containers;
-using com.obmevel.fenvimex.DataServices;
-using com.obmevel.fenvimex.Functions;
 using com.obmevel.fenvimex.ImageManipulation.Class;
 using com.obmevel.fenvimex.KeyboardManager.Class;
 using com.obmevel.fenvimex.Models;
@@ -20,14 +18,6 @@ using com.obmevel.fenvimex.DB;
 
 namespace com.obmevel.fenvimex.Views.Guardia
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class AgregarGuardia : ContentPage
-    {
-        public AgregarGuardia()
-        {
-            InitializeComponent();
-        }
-    }
     #region ViewModel
     /// <summary>
     /// View model for the add-guard page: photo capture, field validation, remote registration and

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using com.obmevel.fenvimex.ViewModels;
 
 namespace com.obmevel.fenvimex.Views.Guardia
 {

@@ -5,15 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace com.obmevel.fenvimex.Views.Guardia
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SeleccionarGuardia : ContentPage
     {
-
-        public SeleccionarGuardia()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks the key up in this page's resources first, then in the application's, and returns
         /// null if neither has it. Callers cast the result straight to Color, which throws on null
@@ -139,7 +132,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 botonBorrarGuardia.ImageSource = new FontImageSource
                 {
                     Glyph = "\uE736",
-                    FontFamily = (string)ObtenerRecurso("SyncFontIcons"),
+                    FontFamily = (string)(OnPlatform<string>)ObtenerRecurso("SyncFontIcons"),
                     Size = 20,
                     Color = (Color)ObtenerRecurso("FontColorRedish")
                 };

@@ -16,6 +16,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
         public SeleccionarGuardia()
         {
             InitializeComponent();
+            listaGuardias.ItemTemplate = LoadDataTemplate();
             // The XAML must set BindingContext to a SeleccionarGuardiaViewModel; otherwise this is
             // null and the subscription below throws.
             viewModel = BindingContext as SeleccionarGuardiaViewModel;

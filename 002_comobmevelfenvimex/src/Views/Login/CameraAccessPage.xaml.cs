@@ -1,7 +1,4 @@
 using Xamarin.Essentials;
-using com.obmevel.fenvimex.Configuration;
-using com.obmevel.fenvimex.Models.Login.Beans;
-using com.obmevel.fenvimex.Models.Login.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;

@@ -6,6 +6,9 @@ namespace com.obmevel.fenvimex.Views.Login
 {
     public partial class RegistrationPage : ContentPage
     {
+        private Image imgMain;
+        private Entry EntryCodigoValidacion;
+
         /// <summary>
         /// Looks up the page's own resources first, then the application's, so a page-level key
         /// overrides an app-wide one. Returns null when neither has the key, and the casts at the
@@ -258,7 +261,7 @@ namespace com.obmevel.fenvimex.Views.Login
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE726",
-                    FontFamily = (string)GetResource("SyncFontIcons"),
+                    FontFamily = (string)(OnPlatform<string>)GetResource("SyncFontIcons"),
                     Size = 30,
                     Color = (Color)GetResource("CommonTextColor")
                 }

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using com.obmevel.fenvimex.Behaviors;
 
 namespace com.obmevel.fenvimex.Views.Login
 {

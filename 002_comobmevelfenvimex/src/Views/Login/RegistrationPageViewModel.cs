@@ -474,7 +474,7 @@ namespace com.obmevel.fenvimex.Views.Login
 													DisplayAlertMessage?.Invoke(this, "No se pudieron registrar las propiedades del / de los fraccionamiento(s) asignado(s).\nFavor de contactar a la administración.");
 													return res;
 												}
-												appProperties["fenvimexpwd"] = finalRes.InternalObject;
+												appProperties["fenvimexpwd"] = finalRes.InternalObject.InternalObject1;
 												await Application.Current.SavePropertiesAsync();
 												GeneralResult<LoginRequestFirstTimeContainer> resLogin =
 													await ExecuteFunctionLogin(businessLogic.idDispositivo, finalRes.InternalObject.InternalObject1);

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using com.obmevel.fenvimex.ViewModels.Login;
 
 namespace com.obmevel.fenvimex.Views.Login
 {

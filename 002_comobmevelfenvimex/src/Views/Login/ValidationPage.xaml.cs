@@ -10,9 +10,7 @@ namespace com.obmevel.fenvimex.Views.Login
     using com.obmevel.fenvimex.Containers;
     using com.obmevel.fenvimex.Containers.DB;
     using com.obmevel.fenvimex.DB;
-    using com.obmevel.fenvimex.Exceptions;
     using com.obmevel.fenvimex.Models;
-    using com.obmevel.fenvimex.Views.Main;
     using com.ObmeVel.peldenoap.CommonElements.Containers;
     using System.Collections.Generic;
     using System.Linq;
@@ -266,6 +264,20 @@ namespace com.obmevel.fenvimex.Views.Login
                             {
                                 var containerapp = containerArr.First();
                                 res = await ValidarVersiones(containerapp.val1, containerapp.val2, containerapp.val3);
+                                if (res == (int)GeneralResult<RespuestaDatosStringContainer>.ResultProcess.Success)
+                                {
+                                    // Supported limits are cached for an hour, so the next starts
+                                    // read them from the database instead of the server.
+                                    FenviMexDB db = await FenviMexDB.Instance;
+                                    await db.ActualizarLimitesVersionApp(new AppVersionTableDB
+                                    {
+                                        OSSystem = EnumPlatformType.ANDROID.ToString(),
+                                        MinOsVersion = containerapp.val1,
+                                        AppVersion = containerapp.val2,
+                                        LinkStore = containerapp.val3,
+                                        RefreshUTCTime = DateTime.UtcNow.AddHours(1)
+                                    });
+                                }
                             }
                             break;
                         default:
@@ -369,10 +381,9 @@ namespace com.obmevel.fenvimex.Views.Login
                     {
                         fenvimexusr = (String)props["fenvimexusr"];
                     }
-                    if (props.ContainsKey("fenvimexpwd"))
-                    {
-                        fenvimexpwd = (String)props["fenvimexpwd"];
-                    }
+                    // The login keeps the password in SecureStorage, so it is read the same way
+                    // ExecuteFunction reads it.
+                    fenvimexpwd = await ObtenerPasswordSesion(props);
 
                     // Both the user and the password must be present and non-empty to reach the
                     // access area. If either is missing, the user goes to registration.
