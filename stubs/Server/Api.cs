@@ -1,3 +1,4 @@
+// Stand-in for the back-end web service: the reply shape and the mapping of the app's calls.
 using com.obmevel.SharedElementsNetCore.Global;
 
 namespace fenvimex.Server

@@ -1,3 +1,4 @@
+// Stand-in for the back-end web service: the QR look-up.
 using com.obmevel.SharedElementsNetCore.Global;
 
 namespace fenvimex.Server

@@ -1,3 +1,5 @@
+// Stand-in for the back-end web service: pre-registration, registration, login, communities and
+// version limits.
 using System.Security.Cryptography;
 using com.obmevel.SharedElementsNetCore.Calculations;
 using com.obmevel.SharedElementsNetCore.Containers;

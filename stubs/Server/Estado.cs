@@ -1,3 +1,5 @@
+// Stand-in for the back-end web service: its state in memory (communities, devices, sessions,
+// guards, QR invitations, access log).
 using System.Globalization;
 using System.Text.Json;
 using com.obmevel.SharedElementsNetCore.Containers;

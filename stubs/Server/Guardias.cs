@@ -1,3 +1,4 @@
+// Stand-in for the back-end web service: the guards of each device.
 using com.obmevel.SharedElementsNetCore.Containers;
 using com.obmevel.SharedElementsNetCore.Global;
 

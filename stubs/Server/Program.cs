@@ -1,3 +1,4 @@
+// Stand-in for the back-end web service: start-up.
 using Microsoft.AspNetCore.Http.Json;
 
 namespace fenvimex.Server
