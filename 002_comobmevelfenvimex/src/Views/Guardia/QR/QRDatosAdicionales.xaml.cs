@@ -18,6 +18,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         public QRDatosAdicionales()
         {
             InitializeComponent();
+            foreach (var radio in stackTipoAcceso.Children.OfType<RadioButton>())
+                radio.ControlTemplate = new ControlTemplate(CreateTipoVisitaRadioButtonTemplate);
             // The view model comes from the BindingContext that InitializeComponent sets. It must
             // run first, or the handler wiring below has no target.
             this.viewModel = base.BindingContext as QRDatosAdicionalesViewModel;
@@ -128,7 +130,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         private async Task ValidarCancelacion()
         {
             if (await DisplayAlert("Confirmar", 
-                "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+                "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No"))
             {
                 await CancelarOperacion(this, new EventArgs());
             }
@@ -140,7 +142,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (await DisplayAlert("Confirmar",
-                    "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+                    "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No"))
                 {
                     await CancelarOperacion(this, new EventArgs());
                 }

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using com.obmevel.fenvimex.QRWizard.ViewModels;
-
 using Syncfusion.XForms.Buttons;
 using Lottie.Forms;
 using System.Collections.Generic;
@@ -28,6 +26,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         public QRDatosManuales()
         {
             InitializeComponent();
+            foreach (var radio in stackTipoVisitante.Children.Concat(stackTipoAcceso.Children).OfType<RadioButton>())
+                radio.ControlTemplate = CrearTemplateRadioButtonTipoVisita();
 
             // The BindingContext must be a QRDatosManualesViewModel declared in XAML. The delegate
             // and event wiring below depend on it.
@@ -57,7 +57,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             // return its bool at once.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false) == true)
+                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No") == true)
                 {
                     await CancelarOperacion(this, new EventArgs());
                 }
@@ -162,7 +162,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         private async Task ValidarCancelacion()
         {
-            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false) == true)
+            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No") == true)
             {
                 await CancelarOperacion(this, new EventArgs());
             }

@@ -2,32 +2,16 @@ using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
-using com.obmevel.fenvimex.Services;
 using Xamarin.Essentials;
-using Syncfusion.SfPopupLayout.XForms;
-using CommonElements.Controls;
-using CommonElements.IoC;
 using ZXing;
 using ZXing.Common;
 using ZXing.Net.Mobile.Forms;
 using SkiaSharp;
-using com.obmevel.fenvimex.CommonElements.Resx;
-using com.obmevel.fenvimex.Controls;
-using com.obmevel.fenvimex.Views.Residente.Inicio;
-using com.obmevel.fenvimex.Models.Etiqueta;
-using static com.obmevel.fenvimex.Models.CatModels;
-using CommonElements.Models;
 
 namespace com.obmevel.fenvimex.Views.Guardia.QR
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QRDatosSalidaAdicionales : ContentPage
     {
-	    public QRDatosSalidaAdicionales()
-        {
-		    InitializeComponent();
-	    }
-
         /// <summary>
         /// Each option gets a fresh tree from this factory, since a control template creates its
         /// content once per control that uses it.
@@ -101,7 +85,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             // so visual state setters that target "Check" can find it inside the template.
             var nameScope = new Xamarin.Forms.Internals.NameScope();
             Xamarin.Forms.Internals.NameScope.SetNameScope(frame, nameScope);
-            nameScope.RegisterName("Check", check);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("Check", check);
 
             return frame;
         }

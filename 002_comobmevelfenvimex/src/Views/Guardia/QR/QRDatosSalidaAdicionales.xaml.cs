@@ -15,6 +15,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         public QRDatosSalidaAdicionales()
         {
             InitializeComponent();
+            foreach (var radio in stackTipoAcceso.Children.OfType<RadioButton>())
+                radio.ControlTemplate = CreateTipoVisitaRadioButtonTemplate();
 
             // The view model comes from the BindingContext set in XAML; if it is not this type,
             // the cast yields null and the wiring below throws.
@@ -63,7 +65,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         async Task ValidarCancelacion()
         {
-            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No"))
             {
                 await CancelarOperacion(this, new EventArgs());
             }
@@ -77,7 +79,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             // thread.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No"))
                 {
                     await CancelarOperacion(this, new EventArgs());
                 }

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace com.obmevel.fenvimex.Views.Guardia.QR
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QRDatosSalidaManuales : ContentPage
     {
         private ControlTemplate CreateRadioButtonTipoVisitaTemplate()
@@ -67,7 +66,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                 // Registering the inner ellipse under "Check" in the frame's own name scope lets
                 // visual states that target "Check" find it, so the selection mark can fill in
                 // when chosen.
-                nameScope.RegisterName("Check", check);
+                ((INameScope)nameScope).RegisterName("Check", check);
                 markGrid.Children.Add(check);
 
                 contentGrid.Children.Add(markGrid);

@@ -1,4 +1,3 @@
-using com.obmevel.fenvimex.ViewModels.Guardia.QR;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +20,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         public QRDatosSalidaManuales()
         {
             InitializeComponent();
+            foreach (var radio in stackTipoAcceso.Children.OfType<RadioButton>())
+                radio.ControlTemplate = CreateRadioButtonTipoVisitaTemplate();
             // The view model comes from the BindingContext declared in XAML, so it is null if that
             // binding is missing or of another type.
             viewModel = BindingContext as QRDatosSalidaManualesViewModel;
@@ -56,7 +57,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         private async Task ValidarCancelacion()
         {
-            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+            if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No"))
             {
                 await CancelarOperacion(this, new EventArgs());
             }
@@ -67,7 +68,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             base.OnBackButtonPressed();
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No").ConfigureAwait(false))
+                if (await DisplayAlert("Confirmar", "¿Desea cancelar el proceso y regresar al menú principal?", "Sí", "No"))
                 {
                     await CancelarOperacion(this, new EventArgs());
                 }

@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using com.obmevel.SharedElementsNetCore.Containers;
-using com.obmevel.SharedElementsNetCore.JSONModels;
-using com.obmevel.SharedElementsNetCore.XMLModels;
 using com.obmevel.fenvimex.Models;
 
 using Xamarin.Forms;

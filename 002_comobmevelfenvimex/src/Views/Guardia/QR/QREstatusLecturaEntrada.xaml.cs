@@ -1,4 +1,3 @@
-using com.obmevel.peldenoap.CommonElements.Models;
 using com.obmevel.fenvimex.Interfaces;
 using Plugin.SimpleAudioPlayer;
 using System;

@@ -783,7 +783,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                     // Obtener lista de propiedades del fraccionamiento para consultar si la propiedad tiene morosidad. 
                     var tempRes = await ObtenerPropiedadesCondominio();
 
-                    if (tempRes == null)
+                    if (tempRes.InternalObject1 == null)
                     {
                         // Without the property list, arrears cannot be checked, so the lookup
                         // stops here and the QR itself is never queried.

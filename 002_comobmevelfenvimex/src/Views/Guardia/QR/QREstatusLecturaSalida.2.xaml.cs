@@ -1,4 +1,3 @@
-using com.obmevel.fenvimex.Handlers;
 using com.obmevel.fenvimex.Models;
 using com.obmevel.SharedElementsNetCore.Containers;
 using System;
@@ -9,11 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace com.obmevel.fenvimex.Views.Guardia.QR
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class QREstatusLecturaSalida : ContentPage
-    {
-    }
-
     /// <summary>
     /// View model for the exit-QR status screen. It resolves the scanned token, asks the business
     /// logic for the QR's info and shows exactly one of three outcomes: valid, no details or no
@@ -387,7 +381,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
                     // If the community property list cannot be loaded, the QR is not looked up at
                     // all.
-                    if (await ObtenerPropiedadesCondominio() == null)
+                    if ((await ObtenerPropiedadesCondominio()).InternalObject1 == null)
                     {
                         MostrarNoHayDetallesQR("QR sin validar", "No se puede cargar la lista de propiedades del fraccionamiento.", TextAlignment.Start);
                         return;
