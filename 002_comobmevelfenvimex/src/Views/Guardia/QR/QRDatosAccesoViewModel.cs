@@ -191,6 +191,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             if (!string.IsNullOrEmpty(Token) && DicInformacionQR.ContainsKey(Token))
             {
                 InfoQR = (ResultadoInfoCodigoQR)DicInformacionQR[Token];
+                // The pass may say how the visitor comes; the guard can still change it.
+                TipoAccesoVisitante = InfoQR.TipoAccesoVisitante ?? TipoAccesoVisitante;
             }
         }
 

@@ -32,12 +32,13 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             OnEraseScanner(this, null);
             scanner = new ZXingScannerView
             {
-                Options = new MobileBarcodeScanningOptions { PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.QR_CODE } },
-                IsScanning = true,
-                IsAnalyzing = true
+                Options = new MobileBarcodeScanningOptions { PossibleFormats = new List<BarcodeFormat> { BarcodeFormat.QR_CODE } }
             };
             scanner.OnScanResult += OnScanResult;
             gridScanner.Children.Add(scanner);
+            // Scanning starts once the result handler is attached, so no code read is missed.
+            scanner.IsAnalyzing = true;
+            scanner.IsScanning = true;
         }
 
         protected override void OnDisappearing()
