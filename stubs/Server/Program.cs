@@ -39,6 +39,7 @@ namespace fenvimex.Server
             Dispositivos.Map(app, estado);
             Guardias.Map(app, estado);
             CodigosQR.Map(app, estado);
+            Accesos.Map(app, estado);
             return app;
         }
     }

@@ -145,6 +145,13 @@ namespace com.obmevel.fenvimex.Logic
             => Llamar<GeneralResult<ResultadoInfoCodigoQR>>(new { token });
 
         /// <summary>
+        /// Saves a visitor's entry or exit (tipoAcceso "ENTRADA" or "SALIDA") in the access log:
+        /// datosQR for a QR pass, else datosManual. InternalObject is the log record's id.
+        /// </summary>
+        public Task<GeneralResult<string>> RegistrarAcceso(string tabla, string tipoAcceso, ResultadoInfoCodigoQR datosQR, AccesoManualContainer datosManual)
+            => Llamar<GeneralResult<string>>(new { tabla, tipoAcceso, datosQR, datosManual });
+
+        /// <summary>
         /// Posts argumentos to api/&lt;metodo&gt; (the calling method's name) and reads the reply
         /// as T. A server method is one line: Llamar&lt;GeneralResult&lt;X&gt;&gt;(new { arg1, arg2 }).
         /// </summary>
