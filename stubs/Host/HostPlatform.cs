@@ -11,6 +11,7 @@ using com.obmevel.fenvimex.FireBaseLog.Interface;
 using com.obmevel.fenvimex.ImageManipulation.Interface;
 using com.obmevel.fenvimex.KeyboardManager.Interface;
 using com.obmevel.fenvimex.Security.Interface;
+using Syncfusion.Licensing;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -87,7 +88,7 @@ namespace fenvimex.Host
 
         /// <summary>
         /// One line each time the phone shows something outside the app's pages: an alert, an opened
-        /// link, the app's settings.
+        /// link, the app's settings, a licence warning.
         /// </summary>
         public static event EventHandler<string> Notice;
 
@@ -156,6 +157,7 @@ namespace fenvimex.Host
                         Buttons = (a.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { a.Destruction, a.Cancel }).Where(b => b != null).ToList(),
                     }));
                 DeviceState.LinkOpened += (s, uri) => Avisar("Enlace abierto: " + uri);
+                SyncfusionLicenseProvider.LicenseWarningShown += (s, aviso) => Avisar("Aviso de licencia: " + aviso);
             }
         }
 
