@@ -88,7 +88,7 @@ namespace fenvimex.Host
 
         /// <summary>
         /// One line each time the phone shows something outside the app's pages: an alert, an opened
-        /// link, the app's settings, a licence warning.
+        /// link, the app's settings, a licence warning, a failure of the app.
         /// </summary>
         public static event EventHandler<string> Notice;
 
@@ -197,6 +197,15 @@ namespace fenvimex.Host
             lock (candado)
                 AppSettingsOpened++;
             Avisar("Se abrió la configuración de la aplicación");
+        }
+
+        /// <summary>
+        /// An exception the app left unhandled on the main thread (the phone would close the app).
+        /// </summary>
+        internal static void ReportCrash(Exception e)
+        {
+            WriteLog(e.ToString());
+            Avisar("La aplicación falló: " + e.GetType().Name + ": " + e.Message);
         }
 
         public static void WriteLog(string linea)

@@ -44,8 +44,8 @@ namespace fenvimex.Host
                 catch (Exception e)
                 {
                     // An async void method that throws ends here, as on the phone's looper; the phone
-                    // would close the app, the host logs it and goes on.
-                    HostPlatform.WriteLog("excepción no atendida: " + e);
+                    // would close the app, the host shows it and goes on.
+                    HostPlatform.ReportCrash(e);
                 }
                 finally
                 {
@@ -104,7 +104,8 @@ namespace fenvimex.Host
 
         /// <summary>
         /// Waits until nothing is queued or running and no async void operation is pending (or the app
-        /// waits for the user, e.g. on an alert), for a quiet time in a row; gives up after the limit.
+        /// waits for the user, e.g. on an alert, then for five quiet times), for a quiet time in a row;
+        /// gives up after the limit.
         /// Returns false when it gave up.
         /// </summary>
         public bool WaitIdle(Func<bool> esperaAlUsuario, TimeSpan quieto, TimeSpan limite)
@@ -112,9 +113,12 @@ namespace fenvimex.Host
             long fin = Environment.TickCount64 + (long)limite.TotalMilliseconds;
             while (Environment.TickCount64 < fin)
             {
-                bool ocupado = cola.Count > 0 || Volatile.Read(ref ejecutando) == 1 ||
-                    (Volatile.Read(ref operaciones) > 0 && !esperaAlUsuario());
-                if (!ocupado && Environment.TickCount64 - Interlocked.Read(ref ultimaActividad) >= quieto.TotalMilliseconds)
+                bool operando = Volatile.Read(ref operaciones) > 0;
+                bool ocupado = cola.Count > 0 || Volatile.Read(ref ejecutando) == 1 || (operando && !esperaAlUsuario());
+                // An operation still running beside a pending alert may wait for the alert or for something
+                // else: it gets a longer quiet time before the loop is taken as idle.
+                double necesario = operando ? 5 * quieto.TotalMilliseconds : quieto.TotalMilliseconds;
+                if (!ocupado && Environment.TickCount64 - Interlocked.Read(ref ultimaActividad) >= necesario)
                     return true;
                 Thread.Sleep(10);
             }

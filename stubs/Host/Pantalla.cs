@@ -53,15 +53,23 @@ namespace fenvimex.Host
         {
             HostPlatform.Notice += OnAviso;
             hilo = new MainThreadLoop();
-            hilo.Invoke(() =>
+            try
             {
-                App = crearApp();
-                if (App.MainPage is Shell shell)
-                    shell.Navigated += (s, e) => hilo.Post(_ => Realizar(), null);
-                Realizar();
-                App.SendStart();
-                return true;
-            });
+                hilo.Invoke(() =>
+                {
+                    App = crearApp();
+                    if (App.MainPage is Shell shell)
+                        shell.Navigated += (s, e) => hilo.Post(_ => Realizar(), null);
+                    Realizar();
+                    App.SendStart();
+                    return true;
+                });
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
             Esperar();
         }
 
@@ -189,10 +197,12 @@ namespace fenvimex.Host
                 case "responder":
                     return HostPlatform.AnswerAlert(resto) ? null : "No hay alerta pendiente con el botón " + resto;
                 case "escanear":
+                    if (!File.Exists(resto))
+                        return "No existe " + resto;
                     DeviceState.ScannerPicture = Path.GetFullPath(resto);
                     return "El escáner ve " + resto;
                 case "foto":
-                    return Foto(resto);
+                    return File.Exists(resto) ? Foto(resto) : "No existe " + resto;
                 case "bajar":
                     return Bajar();
                 case "refrescar":

@@ -68,7 +68,17 @@ namespace fenvimex.Host
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("XDG_DATA_HOME")))
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", datos);
             HostPlatform.Init(datos, opciones);
-            using (var pantalla = new Pantalla(crearApp))
+            Pantalla pantalla;
+            try
+            {
+                pantalla = new Pantalla(crearApp);
+            }
+            catch (Exception e)
+            {
+                salida.WriteLine("La aplicación no arrancó: " + e);
+                return 1;
+            }
+            using (pantalla)
             {
                 salida.WriteLine(pantalla.Execute("ver"));
                 bool interactiva = entrada == Console.In && !Console.IsInputRedirected;
