@@ -22,6 +22,7 @@ namespace fenvimex.Host
             "Órdenes (una por línea):\n" +
             "  ver                         muestra la página\n" +
             "  tocar <texto|nombre|fila N> toca un botón, una fila, una pestaña o lo que responde al toque\n" +
+            "                              (un número N: lo N-ésimo que se puede tocar)\n" +
             "  escribir <entrada> <texto>  escribe en una entrada (nombre, indicación o etiqueta; \"entre comillas\" si lleva espacios)\n" +
             "  elegir <selector> <opción>  elige una opción de un selector\n" +
             "  cambiar <interruptor>       cambia un interruptor, una casilla o una opción\n" +
@@ -464,12 +465,15 @@ namespace fenvimex.Host
                     }
                     break;
                 case Button boton:
-                    e.Linea = "[" + boton.Text + "]" + (boton.IsEnabled ? "" : " (deshabilitado)");
-                    e.Textos.Add(boton.Text ?? "");
+                    // A button that shows only an image is shown, and tapped, by its image.
+                    string rotulo = string.IsNullOrEmpty(boton.Text) && boton.ImageSource != null ? "imagen " + Fuente(boton.ImageSource) : boton.Text;
+                    e.Linea = "[" + rotulo + "]" + (boton.IsEnabled ? "" : " (deshabilitado)");
+                    e.Textos.Add(rotulo ?? "");
                     e.Tocar = ((IButtonController)boton).SendClicked;
                     break;
                 case ImageButton boton:
                     e.Linea = "[imagen " + Fuente(boton.Source) + "]";
+                    e.Textos.Add("imagen " + Fuente(boton.Source));
                     e.Tocar = ((IButtonController)boton).SendClicked;
                     break;
                 case Entry entrada:
@@ -590,7 +594,9 @@ namespace fenvimex.Host
                 case FileImageSource archivo:
                     return archivo.File;
                 case FontImageSource glifo:
-                    return glifo.Glyph;
+                    return string.Join("", (glifo.Glyph ?? "").Select(c => "U+" + ((int)c).ToString("X4")));
+                case StreamImageSource _:
+                    return "foto";
                 default:
                     return "";
             }
