@@ -1,11 +1,9 @@
-using com.obmevel.fenvimex.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace com.obmevel.fenvimex.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\Configuracion.xaml")]
     public partial class Configuracion : ContentPage
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
         /// different type, so these theme and font keys must be defined before the template is
         /// inflated.
         /// </summary>
-        public static DataTemplate LoadDataTemplate()
+        public static DataTemplate LoadFooterTemplate()
         {
             // The lambda runs each time the template is instantiated, so every popup gets its own
             // pair of buttons and no view is shared between instances.
@@ -31,7 +31,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                 TextColor = (Color)Application.Current.Resources["CommonTextColor"],
                                 ImageSource = new FontImageSource() {
                                     Glyph = "\uE72E",
-                                    FontFamily = (string)Application.Current.Resources["SyncFontIcons"],
+                                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["SyncFontIcons"],
                                     Size = (double)new FontSizeConverter().ConvertFromInvariantString("Large"),
                                     Color = (Color)Application.Current.Resources["FontColorGreen"]
                                 }
@@ -54,7 +54,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                 TextColor = (Color)Application.Current.Resources["CommonTextColor"],
                                 ImageSource = new FontImageSource() {
                                     Glyph = "\uE76B",
-                                    FontFamily = (string)Application.Current.Resources["SyncFontIcons"],
+                                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["SyncFontIcons"],
                                     Size = (double)new FontSizeConverter().ConvertFromInvariantString("Large"),
                                     Color = (Color)Application.Current.Resources["FontColorRed"]
                                 }

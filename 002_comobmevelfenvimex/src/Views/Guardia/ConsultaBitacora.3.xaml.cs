@@ -1,10 +1,8 @@
-using com.obmevel.fenvimex.Models.DataBases;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace com.obmevel.fenvimex.Views.Guardia
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConsultaBitacora : ContentPage
     {
         /// <summary>

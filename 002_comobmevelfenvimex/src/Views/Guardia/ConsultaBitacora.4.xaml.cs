@@ -11,7 +11,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
 		/// the row's item, so the item must expose the property names used below; a missing name
 		/// leaves that view at its default.
 		/// </summary>
-		private object LoadDataTemplate()
+		private object LoadItemTemplate()
 		{
 			var cell = new ViewCell();
 			var __rootgrid = new Grid
@@ -104,7 +104,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
 			__border1.SetValue(Grid.ColumnProperty, 2);
 			__border1.SetValue(Grid.RowProperty, 0);
 			__border1.SetValue(View.MarginProperty, new Thickness(0, 0, 0, 0));
-			__border1.SetValue(Layout.PaddingProperty, new Thickness(4, 4, 4, 4));
+			__border1.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(4, 4, 4, 4));
 			__border1.SetValue(SfBorder.HasShadowProperty, true);
 			__border1.SetValue(SfBorder.BorderColorProperty, Color.LightGray);
 			__border1.SetValue(SfBorder.BorderWidthProperty, 1d);

@@ -1,8 +1,6 @@
-using com.obmevel.peldenoap;
 using com.obmevel.fenvimex.Containers;
-using com.obmevel.fenvimex.Global;
-using com.obmevel.fenvimex.Views.Administrador;
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Syncfusion.Licensing;
@@ -11,7 +9,6 @@ using Syncfusion.XForms.Core;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace com.obmevel.fenvimex.Views.Guardia
@@ -35,6 +32,10 @@ namespace com.obmevel.fenvimex.Views.Guardia
             viewModel.MostrarMensaje = OnMostrarMensaje;
             viewModel.ClosePopUp += OnClosePopUp;
             viewModel.ShowPopUp += OnShowPopUp;
+            // The footer (.2) and the row (.4) are built in code, so they are set here once the
+            // XAML elements exist.
+            popupLayout.PopupView.FooterTemplate = LoadFooterTemplate();
+            avisosListView.ItemTemplate = new DataTemplate(LoadItemTemplate);
         }
 
         private void PopupLayout_Closing(object sender, CancelEventArgs e)
