@@ -40,6 +40,7 @@ namespace fenvimex.Server
             Guardias.Map(app, estado);
             CodigosQR.Map(app, estado);
             Accesos.Map(app, estado);
+            Bitacora.Map(app, estado);
             return app;
         }
     }

@@ -152,6 +152,20 @@ namespace com.obmevel.fenvimex.Logic
             => Llamar<GeneralResult<string>>(new { tabla, tipoAcceso, datosQR, datosManual });
 
         /// <summary>
+        /// Page numPagina (from 1) of the community's access log, newest first, without photos:
+        /// tipoFiltro is a TipoFiltroEnum (the value the plates, card number or IDPropiedad) and
+        /// tipoAcceso "", "ENTRADA" or "SALIDA". An empty page is -2.
+        /// </summary>
+        public Task<GeneralResult<RespuestaListaObjetos<List<RespuestaRegistrosBitacora>, RespuestaRegistrosBitacora>>> ObtenerRegistrosBitacora(string tabla, string claveFracc, int numPagina, int tipoFiltro, string valorFiltro, string tipoAcceso)
+            => Llamar<GeneralResult<RespuestaListaObjetos<List<RespuestaRegistrosBitacora>, RespuestaRegistrosBitacora>>>(new { tabla, claveFracc, numPagina, tipoFiltro, valorFiltro, tipoAcceso });
+
+        /// <summary>
+        /// The log record whose photos code is codigoFotografias, with its photos; none is -2.
+        /// </summary>
+        public Task<GeneralResult<RespuestaRegistrosBitacora>> ObtenerFotografiasBitacora(string tabla, string codigoFotografias)
+            => Llamar<GeneralResult<RespuestaRegistrosBitacora>>(new { tabla, codigoFotografias });
+
+        /// <summary>
         /// Posts argumentos to api/&lt;metodo&gt; (the calling method's name) and reads the reply
         /// as T. A server method is one line: Llamar&lt;GeneralResult&lt;X&gt;&gt;(new { arg1, arg2 }).
         /// </summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Syncfusion.Licensing;
 using Syncfusion.XForms.Buttons;
-using Syncfusion.XForms.Core;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

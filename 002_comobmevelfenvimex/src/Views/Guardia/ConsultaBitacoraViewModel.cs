@@ -350,7 +350,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 Color = r.ColorVehiculo,
                 NumTarjeton = r.NumTarjeton,
                 NumCajon = r.NumCajon,
-                Propiedades = r.NombreCasa ?? (r.ClavePropiedadesVisitar == null ? null : string.Join(", ", r.ClavePropiedadesVisitar.Values)),
+                Propiedades = r.NombreCasa,
                 CodigoFotografias = r.CodigoFotografias,
                 ColorLetraTipoModoAcceso = (Color)Application.Current.Resources[entrada ? "FontColorEntrada" : "FontColorSalida"],
                 ImgModoAcceso = entrada ? imageEntrada : imageSalida,
