@@ -1,4 +1,3 @@
-using Com.ObmeVel.PeldeNo.CommonElements.Persistence;
 using com.obmevel.fenvimex.Views.Guardia;
 using com.obmevel.fenvimex.Views.Guardia.QR;
 using com.obmevel.fenvimex.Views;

@@ -14,15 +14,9 @@ namespace fenvimex.Host
             "Uso: fenvimex.Host [--datos CARPETA] [--sin-red] [--sin-camara] [--sin-permisos] [--os VERSION]\n" +
             "                   [--modelo MODELO] [--ubicacion LAT,LON|ninguna] [--foto ARCHIVO] [--qr ARCHIVO.png]";
 
-        /// <summary>
-        /// The app the phone runs. App compiles only once every page exists (Step 10); until then there
-        /// is none, and Main says so.
-        /// </summary>
-        static readonly Func<Application> CrearApp = null;
-
         static int Main(string[] args)
         {
-            return Run(args, CrearApp, Console.In, Console.Out);
+            return Run(args, () => new com.obmevel.fenvimex.App(), Console.In, Console.Out);
         }
 
         /// <summary>
@@ -56,11 +50,6 @@ namespace fenvimex.Host
             {
                 salida.WriteLine(Uso);
                 return 2;
-            }
-            if (crearApp == null)
-            {
-                salida.WriteLine("La aplicación aún no está en la compilación.");
-                return 1;
             }
 
             datos = Path.GetFullPath(datos);

@@ -12,7 +12,6 @@ using com.obmevel.fenvimex.Common;
 using com.obmevel.fenvimex.Containers.DB;
 using System.Net.Http;
 using com.obmevel.fenvimex.Network;
-using com.obmevel.fenvimex.Containers.Syncfusion;
 using com.obmevel.fenvimex.Containers;
 
 namespace com.obmevel.fenvimex.Models
