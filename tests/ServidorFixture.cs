@@ -28,7 +28,7 @@ namespace fenvimex.Tests
         public ServidorFixture()
         {
             HostPlatform.Init(TestData.Folder);
-            App = Servidor.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            App = Servidor.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning" });
             App.StartAsync().GetAwaiter().GetResult();
             Estado = App.Services.GetRequiredService<Estado>();
             Admin = new HttpClient { BaseAddress = new Uri(App.Urls.First() + "/") };

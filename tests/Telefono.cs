@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using com.obmevel.fenvimex;
+using fenvimex.Host;
+
+namespace fenvimex.Tests
+{
+    /// <summary>
+    /// A phone for the tests that run the app as the program joins it: the host's platform on a fresh
+    /// data folder (a new device) and the app started on the host's screen.
+    /// </summary>
+    static class Telefono
+    {
+        public static Pantalla Nuevo(DeviceOptions opciones = null)
+        {
+            HostPlatform.Init(Path.Combine(TestData.Folder, Guid.NewGuid().ToString("N")), opciones);
+            return new Pantalla(() => new App());
+        }
+
+        /// <summary>
+        /// The same device switched off and on again: its data folder stays, the app starts anew.
+        /// </summary>
+        public static Pantalla Reiniciar(Pantalla pantalla, DeviceOptions opciones = null)
+        {
+            pantalla.Dispose();
+            HostPlatform.Init(HostPlatform.DataFolder, opciones);
+            return new Pantalla(() => new App());
+        }
+
+        /// <summary>
+        /// The device id the registration page shows, its four groups joined.
+        /// </summary>
+        public static string IdDispositivo(string pagina) =>
+            string.Concat(Regex.Matches(pagina, @"^\s*([0-9a-f]{8})\s*$", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
+
+        /// <summary>
+        /// A new device registered through its registration page with the administrator's code: it ends
+        /// on Accesos.
+        /// </summary>
+        public static async Task<Pantalla> Registrado(ServidorFixture servidor, DeviceOptions opciones = null)
+        {
+            var pantalla = Nuevo(opciones);
+            string codigo = await servidor.PreRegistrar(IdDispositivo(pantalla.Execute("ver")));
+            pantalla.Execute("escribir EntryCodigoValidacion " + codigo);
+            pantalla.Execute("tocar Registrar el dispositivo");
+            return pantalla;
+        }
+    }
+}
