@@ -42,6 +42,7 @@ namespace fenvimex.Host
         readonly MainThreadLoop hilo;
         readonly List<string> avisos = new List<string>();
         Page paginaVisible;
+        readonly HashSet<Page> aparecidas = new HashSet<Page>();
 
         public Application App { get; private set; }
         public bool Terminada { get; private set; }
@@ -59,6 +60,8 @@ namespace fenvimex.Host
                 hilo.Invoke(() =>
                 {
                     App = crearApp();
+                    App.PageAppearing += (s, p) => aparecidas.Add(p);
+                    App.PageDisappearing += (s, p) => aparecidas.Remove(p);
                     if (App.MainPage is Shell shell)
                         shell.Navigated += (s, e) => hilo.Post(_ => Realizar(), null);
                     Realizar();
@@ -155,6 +158,13 @@ namespace fenvimex.Host
                 App.MainPage.IsPlatformEnabled = true;
             }
             Page visible = PaginaVisible();
+            // A page the Shell made appear that is no longer on screen (it navigated away while
+            // appearing) gets its disappearing, so that it appears again when it comes back.
+            foreach (Page fuera in aparecidas.Where(p => visible != null && p != visible && !(p is Shell)).ToList())
+            {
+                aparecidas.Remove(fuera);
+                ((IPageController)fuera).SendDisappearing();
+            }
             if (visible == paginaVisible)
                 return false;
             if (paginaVisible != null)
