@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using com.obmevel.fenvimex;
 using fenvimex.Host;
+using SkiaSharp;
 
 namespace fenvimex.Tests
 {
@@ -35,6 +36,19 @@ namespace fenvimex.Tests
         /// </summary>
         public static string IdDispositivo(string pagina) =>
             string.Concat(Regex.Matches(pagina, @"^\s*([0-9a-f]{8})\s*$", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
+
+        /// <summary>
+        /// A small picture file for the camera to see.
+        /// </summary>
+        public static string Foto()
+        {
+            string archivo = Path.Combine(TestData.Folder, "foto.png");
+            using var imagen = new SKBitmap(64, 48);
+            imagen.Erase(SKColors.SkyBlue);
+            using var datos = imagen.Encode(SKEncodedImageFormat.Png, 100);
+            File.WriteAllBytes(archivo, datos.ToArray());
+            return archivo;
+        }
 
         /// <summary>
         /// A new device registered through its registration page with the administrator's code: it ends
