@@ -1,4 +1,6 @@
+using System;
 using System.Threading.Tasks;
+using fenvimex.Host;
 using Xunit;
 
 namespace fenvimex.Tests
@@ -32,6 +34,41 @@ namespace fenvimex.Tests
 
             using var otraVez = Telefono.Reiniciar(pantalla);
             Assert.Contains("== Accesos ==", otraVez.Execute("ver"));
+        }
+
+        [Fact]
+        public void Inicio_NoCameraOldOSAndNewerAppEachHaveTheirPage()
+        {
+            using (var pantalla = Telefono.Nuevo(new DeviceOptions { NoCamera = true }))
+                Assert.Contains("== NoCameraPage ==", pantalla.Execute("ver"));
+            // A failed check clears the cached limits, so the next start asks the server again.
+            using (var pantalla = Telefono.Nuevo(new DeviceOptions { OsVersion = new Version(7, 1) }))
+                Assert.Contains("== UpdateOS ==", pantalla.Execute("ver"));
+
+            string ultima = servidor.Estado.Version.UltimaVersionApp;
+            servidor.Estado.Version.UltimaVersionApp = "1.6";
+            try
+            {
+                using var pantalla = Telefono.Nuevo();
+                Assert.Contains("== UpdateApp ==", pantalla.Execute("ver"));
+                Assert.Contains("* Enlace abierto: " + servidor.Estado.Version.LigaTienda, pantalla.Execute("tocar imagen PlayStore.png"));
+            }
+            finally
+            {
+                servidor.Estado.Version.UltimaVersionApp = ultima;
+            }
+        }
+
+        [Fact]
+        public async Task CamaraDenegada_ValidarPermisoOpensTheSettingsUntilGranted()
+        {
+            var registrado = await Telefono.Registrado(servidor);
+            using var pantalla = Telefono.Reiniciar(registrado, new DeviceOptions { PermissionsDenied = true });
+            Assert.Contains("== CameraAccessPage ==", pantalla.Execute("ver"));
+            Assert.Contains("* Se abrió la configuración de la aplicación", pantalla.Execute("tocar Validar permiso"));
+
+            pantalla.Execute("permitir");
+            Assert.Contains("== Accesos ==", pantalla.Execute("tocar Validar permiso"));
         }
     }
 }
