@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using com.obmevel.SharedElementsNetCore.Containers;
+using Xunit;
+
+namespace fenvimex.Tests
+{
+    [Collection("Servidor")]
+    public class SesionTests
+    {
+        readonly ServidorFixture servidor;
+
+        public SesionTests(ServidorFixture servidor)
+        {
+            this.servidor = servidor;
+        }
+
+        [Fact]
+        public async Task Sesion_AnExpiredTokenIsRenewedWithoutTheUserNoticing()
+        {
+            using var pantalla = await Telefono.Registrado(servidor);
+            string id = (string)pantalla.App.Properties["fenvimexusr"];
+            lock (servidor.Estado)
+            {
+                var dispositivo = servidor.Estado.Dispositivos[id];
+                dispositivo.Guardias.Add(new GuardiaContainerResp { IdGuardia = "g-sesion", Nombre = "Tomás", MiniFotoGuardia = new byte[] { 1 }, Tabla = dispositivo.Tabla });
+                foreach (var sesion in servidor.Estado.Sesiones.Where(s => s.Value.IdDispositivo == id).ToList())
+                    servidor.Estado.Sesiones[sesion.Key] = sesion.Value with { ExpiraUtc = DateTime.UtcNow };
+            }
+
+            pantalla.Execute("tocar Configuración");
+            string pagina = pantalla.Execute("tocar Accesos");
+            Assert.Contains("Tomás", pagina);
+            Assert.DoesNotContain("Alerta", pagina);
+        }
+
+        [Fact]
+        public async Task Sesion_ARevokedDeviceIsSignedOutToRegistration()
+        {
+            using var pantalla = await Telefono.Registrado(servidor);
+            string id = (string)pantalla.App.Properties["fenvimexusr"];
+            (await servidor.Admin.PostAsJsonAsync("admin/RevocarDispositivo", new { IdDispositivo = id })).EnsureSuccessStatusCode();
+
+            pantalla.Execute("tocar Configuración");
+            Assert.Contains("Este dispositivo ya no está autorizado", pantalla.Execute("tocar Accesos"));
+            string pagina = pantalla.Execute("responder Ok");
+            Assert.Contains("== RegistrationPage ==", pagina);
+            Assert.DoesNotContain(id.Substring(0, 8), pagina);
+        }
+    }
+}
