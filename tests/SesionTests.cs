@@ -49,5 +49,33 @@ namespace fenvimex.Tests
             Assert.Contains("== RegistrationPage ==", pagina);
             Assert.DoesNotContain(id.Substring(0, 8), pagina);
         }
+
+        [Fact]
+        public async Task Reanudar_TheQRStatusWithoutNetworkLoadsAgainOnResume()
+        {
+            using var pantalla = await Telefono.Registrado(servidor);
+            lock (servidor.Estado)
+            {
+                var dispositivo = servidor.Estado.Dispositivos[(string)pantalla.App.Properties["fenvimexusr"]];
+                dispositivo.Guardias.Add(new GuardiaContainerResp { IdGuardia = "g-reanudar", Nombre = "Tomás", MiniFotoGuardia = new byte[] { 1 }, Tabla = dispositivo.Tabla });
+            }
+            pantalla.Execute("tocar Configuración");
+            pantalla.Execute("tocar Accesos");
+            pantalla.Execute("tocar Registrar Entrada");
+
+            pantalla.Execute("red");
+            try
+            {
+                Assert.Contains("Sin conexión", pantalla.Execute("escanear " + Telefono.QR("QRENC-VIGENTE")));
+            }
+            finally
+            {
+                pantalla.Execute("red");
+            }
+            string pagina = pantalla.Execute("reanudar");
+            // The pass is valid: once loaded, the status page goes on to the visitor's data.
+            Assert.Contains("== QRDatosAdicionales ==", pagina);
+            Assert.Contains("Laura Gómez Ruiz", pagina);
+        }
     }
 }

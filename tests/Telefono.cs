@@ -51,6 +51,20 @@ namespace fenvimex.Tests
         }
 
         /// <summary>
+        /// A QR picture file holding the text given, for the scanner to see.
+        /// </summary>
+        public static string QR(string texto)
+        {
+            string archivo = Path.Combine(TestData.Folder, texto + ".png");
+            var pixeles = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = { Width = 200, Height = 200 } }.Write(texto);
+            using var imagen = new SKBitmap(new SKImageInfo(pixeles.Width, pixeles.Height, SKColorType.Bgra8888));
+            System.Runtime.InteropServices.Marshal.Copy(pixeles.Pixels, 0, imagen.GetPixels(), pixeles.Pixels.Length);
+            using var datos = imagen.Encode(SKEncodedImageFormat.Png, 100);
+            File.WriteAllBytes(archivo, datos.ToArray());
+            return archivo;
+        }
+
+        /// <summary>
         /// A new device registered through its registration page with the administrator's code: it ends
         /// on Accesos.
         /// </summary>

@@ -122,6 +122,7 @@ namespace fenvimex.Host
             DeviceState.CameraPicture = options.CameraPicture;
             DeviceState.ScannerPicture = options.ScannerPicture;
             DeviceState.OpenedLinks.Clear();
+            Red.Conectar();
 
             Device.PlatformServices = new FormsPlatform();
             Device.Info = new DimensionesPantalla();

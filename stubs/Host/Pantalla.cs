@@ -34,6 +34,7 @@ namespace fenvimex.Host
             "  atras                       botón de regreso del teléfono\n" +
             "  reanudar                    la aplicación pasa a segundo plano y vuelve\n" +
             "  permitir                    el usuario concede los permisos en la configuración\n" +
+            "  red                         el teléfono pierde la red, o la recupera\n" +
             "  salir                       termina";
 
         static readonly TimeSpan Quieto = TimeSpan.FromMilliseconds(200);
@@ -228,6 +229,9 @@ namespace fenvimex.Host
                 case "permitir":
                     HostPlatform.GrantPermissions();
                     return "Permisos concedidos";
+                case "red":
+                    DeviceState.NetworkAccess = DeviceState.NetworkAccess == NetworkAccess.Internet ? NetworkAccess.None : NetworkAccess.Internet;
+                    return DeviceState.NetworkAccess == NetworkAccess.Internet ? "Con red" : "Sin red";
                 case "salir":
                     Terminada = true;
                     App.SendSleep();
