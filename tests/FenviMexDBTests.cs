@@ -9,6 +9,8 @@ using Xunit;
 
 namespace fenvimex.Tests
 {
+    // The app's start-up check clears the version limits table of the same SQLite file: not beside it.
+    [Collection("Servidor")]
     public class FenviMexDBTests
     {
         static PropiedadesContainer Prop(int id, string name, int morosidad = 0) =>
