@@ -1,11 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using com.obmevel.fenvimex;
 using fenvimex.Host;
 using SkiaSharp;
+using ZXing;
+using ZXing.Common;
 
 namespace fenvimex.Tests
 {
@@ -75,6 +78,66 @@ namespace fenvimex.Tests
             pantalla.Execute("escribir EntryCodigoValidacion " + codigo);
             pantalla.Execute("tocar Registrar el dispositivo");
             return pantalla;
+        }
+
+        /// <summary>
+        /// A registered device with a guard on duty, added through AgregarGuardia with his photo: it
+        /// ends on Accesos.
+        /// </summary>
+        public static async Task<Pantalla> ConGuardia(ServidorFixture servidor, DeviceOptions opciones = null)
+        {
+            var pantalla = await Registrado(servidor, opciones);
+            foreach (string orden in new[] { "tocar Activar guardia", "tocar Agregar guardia", "escribir EntryNombre Juan",
+                "escribir EntryApellidoPaterno Pérez", "escribir EntryApellidoMaterno López", "escribir EntryCorporacion Vigilancia",
+                "tocar Tomar fotografía", "foto " + Foto(), "tocar Aceptar", "tocar Registrar", "tocar Regresar" })
+                pantalla.Execute(orden);
+            return pantalla;
+        }
+
+        /// <summary>
+        /// A manual entry saved from Accesos as a guard does it: the visitor on foot to the unit, or by
+        /// car with plates and card number when plates are given, with the ID photo. Ends on Accesos.
+        /// </summary>
+        public static void EntradaManual(Pantalla pantalla, string unidad, string visitante, string placas = null, string tarjeton = null)
+        {
+            pantalla.Execute("tocar Registrar Entrada");
+            pantalla.Execute("tocar Omitir QR");
+            pantalla.Execute($"elegir \"Propiedad a visitar\" {unidad}");
+            pantalla.Execute($"escribir \"Nombre visitante\" {visitante}");
+            if (placas != null)
+            {
+                pantalla.Execute("cambiar Vehicular");
+                pantalla.Execute("escribir Placas " + placas);
+                pantalla.Execute($"escribir \"Número tarjetón\" {tarjeton}");
+            }
+            Fotografiar(pantalla, placas != null ? "ButtonFotoIdVehiculo" : "ButtonFotoIdPeatonal");
+            pantalla.Execute("tocar Registrar entrada");
+            pantalla.Execute("responder Ok");
+        }
+
+        /// <summary>
+        /// Takes one of a data page's photos and comes back to the page.
+        /// </summary>
+        public static void Fotografiar(Pantalla pantalla, string boton)
+        {
+            pantalla.Execute("tocar " + boton);
+            pantalla.Execute("foto " + Foto());
+            pantalla.Execute("tocar Aceptar");
+        }
+
+        /// <summary>
+        /// A PNG of the QR code holding the text (an invitation's QREnc in stubs/Server/seed.json), to
+        /// put in front of the scanner.
+        /// </summary>
+        public static string QR(string texto)
+        {
+            string archivo = Path.Combine(TestData.Folder, texto + ".png");
+            var pixeles = new BarcodeWriterPixelData { Format = BarcodeFormat.QR_CODE, Options = new EncodingOptions { Width = 200, Height = 200 } }.Write(texto);
+            using var imagen = new SKBitmap(new SKImageInfo(pixeles.Width, pixeles.Height, SKColorType.Bgra8888));
+            Marshal.Copy(pixeles.Pixels, 0, imagen.GetPixels(), pixeles.Pixels.Length);
+            using var png = imagen.Encode(SKEncodedImageFormat.Png, 100);
+            File.WriteAllBytes(archivo, png.ToArray());
+            return archivo;
         }
     }
 }
