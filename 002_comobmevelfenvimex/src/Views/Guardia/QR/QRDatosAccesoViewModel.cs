@@ -183,12 +183,13 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         /// <summary>
         /// Serves IQueryAttributable on the QR pages: the "token" query value is the pass's key in
-        /// DicInformacionQR; the record stays there until RemoveQR.
+        /// DicInformacionQR; the record stays there until RemoveQR. Shell applies the query again
+        /// when the guard comes back from the camera: the pass is taken the first time only.
         /// </summary>
         public void ApplyQueryAttributes(IDictionary<string, string> query)
         {
             Token = HttpUtility.UrlDecode(query["token"]);
-            if (!string.IsNullOrEmpty(Token) && DicInformacionQR.ContainsKey(Token))
+            if (InfoQR == null && !string.IsNullOrEmpty(Token) && DicInformacionQR.ContainsKey(Token))
             {
                 InfoQR = (ResultadoInfoCodigoQR)DicInformacionQR[Token];
                 // The pass may say how the visitor comes; the guard can still change it.
