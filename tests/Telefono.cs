@@ -1,14 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using com.obmevel.fenvimex;
 using fenvimex.Host;
 using SkiaSharp;
-using ZXing;
-using ZXing.Common;
 
 namespace fenvimex.Tests
 {
@@ -123,21 +120,6 @@ namespace fenvimex.Tests
             pantalla.Execute("tocar " + boton);
             pantalla.Execute("foto " + Foto());
             pantalla.Execute("tocar Aceptar");
-        }
-
-        /// <summary>
-        /// A PNG of the QR code holding the text (an invitation's QREnc in stubs/Server/seed.json), to
-        /// put in front of the scanner.
-        /// </summary>
-        public static string QR(string texto)
-        {
-            string archivo = Path.Combine(TestData.Folder, texto + ".png");
-            var pixeles = new BarcodeWriterPixelData { Format = BarcodeFormat.QR_CODE, Options = new EncodingOptions { Width = 200, Height = 200 } }.Write(texto);
-            using var imagen = new SKBitmap(new SKImageInfo(pixeles.Width, pixeles.Height, SKColorType.Bgra8888));
-            Marshal.Copy(pixeles.Pixels, 0, imagen.GetPixels(), pixeles.Pixels.Length);
-            using var png = imagen.Encode(SKEncodedImageFormat.Png, 100);
-            File.WriteAllBytes(archivo, png.ToArray());
-            return archivo;
         }
     }
 }
