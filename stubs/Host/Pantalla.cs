@@ -7,6 +7,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
+using SkiaSharp;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.PopupLayout;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -523,6 +525,9 @@ namespace fenvimex.Host
                 case TimePicker hora:
                     e.Linea = "hora: " + hora.Time.ToString(@"hh\:mm");
                     break;
+                case Image imagen when imagen.Source is StreamImageSource foto:
+                    e.Linea = "(foto " + Medidas(foto) + ")";
+                    break;
                 case ActivityIndicator indicador:
                     e.Linea = indicador.IsRunning ? "(cargando...)" : null;
                     break;
@@ -600,6 +605,16 @@ namespace fenvimex.Host
         /// The texts the picker shows (with an ItemsSource, Xamarin.Forms fills Items from its display binding).
         /// </summary>
         static List<string> Opciones(Picker selector) => selector.Items.ToList();
+
+        /// <summary>
+        /// Width x height in pixels of a picture the app shows from its bytes.
+        /// </summary>
+        static string Medidas(StreamImageSource foto)
+        {
+            using (Stream datos = foto.Stream?.Invoke(CancellationToken.None).Result)
+            using (SKCodec codec = datos == null ? null : SKCodec.Create(datos))
+                return codec == null ? "ilegible" : codec.Info.Width + "x" + codec.Info.Height;
+        }
 
         static string Fuente(ImageSource fuente)
         {
