@@ -92,27 +92,6 @@ namespace fenvimex.Tests
         }
 
         /// <summary>
-        /// A manual entry saved from Accesos as a guard does it: the visitor on foot to the unit, or by
-        /// car with plates and card number when plates are given, with the ID photo. Ends on Accesos.
-        /// </summary>
-        public static void EntradaManual(Pantalla pantalla, string unidad, string visitante, string placas = null, string tarjeton = null)
-        {
-            pantalla.Execute("tocar Registrar Entrada");
-            pantalla.Execute("tocar Omitir QR");
-            pantalla.Execute($"elegir \"Propiedad a visitar\" {unidad}");
-            pantalla.Execute($"escribir \"Nombre visitante\" {visitante}");
-            if (placas != null)
-            {
-                pantalla.Execute("cambiar Vehicular");
-                pantalla.Execute("escribir Placas " + placas);
-                pantalla.Execute($"escribir \"Número tarjetón\" {tarjeton}");
-            }
-            Fotografiar(pantalla, placas != null ? "ButtonFotoIdVehiculo" : "ButtonFotoIdPeatonal");
-            pantalla.Execute("tocar Registrar entrada");
-            pantalla.Execute("responder Ok");
-        }
-
-        /// <summary>
         /// Takes one of a data page's photos and comes back to the page.
         /// </summary>
         public static void Fotografiar(Pantalla pantalla, string boton)
