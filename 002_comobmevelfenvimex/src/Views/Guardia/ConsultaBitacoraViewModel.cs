@@ -203,7 +203,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
         private async Task ExecuteGetPageData()
         {
             var objResult = await ObtenerPropiedadesCondominio();
-            if (objResult == null || objResult.InternalObject1 == null || objResult.InternalObject1.Count != 1)
+            if (objResult.InternalObject1 == null || objResult.InternalObject1.Count != 1)
             {
                 await MostrarMensajeError("No se puede cargar la lista de propiedades del fraccionamiento.");
                 return;
