@@ -45,29 +45,10 @@ namespace fenvimex.Host
     {
         static readonly object candado = new object();
         static readonly object suscriptor = new object();
-        static readonly List<string> log = new List<string>();
         static readonly List<HostAlert> alertas = new List<HostAlert>();
         static bool suscrito;
 
         public static string DataFolder { get; private set; }
-        public static DeviceOptions Options { get; private set; }
-
-        /// <summary>
-        /// What the phone's analytics and crash reports would send, and what the platform logs, one line
-        /// each; also appended to host.log in the data folder.
-        /// </summary>
-        public static IReadOnlyList<string> Log
-        {
-            get { lock (candado) return log.ToList(); }
-        }
-
-        /// <summary>
-        /// Every alert and action sheet shown since Init, answered or not.
-        /// </summary>
-        public static IReadOnlyList<HostAlert> Alerts
-        {
-            get { lock (candado) return alertas.ToList(); }
-        }
 
         /// <summary>
         /// The oldest alert not answered yet (the one on top for the user), or null.
@@ -76,13 +57,6 @@ namespace fenvimex.Host
         {
             get { lock (candado) return alertas.FirstOrDefault(a => a.Answer == null); }
         }
-
-        public static IReadOnlyList<string> OpenedLinks => DeviceState.OpenedLinks.ToList();
-
-        /// <summary>
-        /// How many times the app sent the user to its settings page.
-        /// </summary>
-        public static int AppSettingsOpened { get; private set; }
 
         public static bool KeyboardVisible { get; set; }
 
@@ -95,7 +69,7 @@ namespace fenvimex.Host
         /// <summary>
         /// Starts the phone: Xamarin.Forms' platform, the app's platform services and the device state,
         /// with the data folder given (created if missing). Called again, it restarts the phone with new
-        /// options: the log, alerts and links start empty. The app's SQLite file is not moved: it follows
+        /// options: pending alerts are dropped. The app's SQLite file is not moved: it follows
         /// LocalApplicationData (XDG_DATA_HOME).
         /// </summary>
         public static void Init(string dataFolder, DeviceOptions options = null)
@@ -105,10 +79,7 @@ namespace fenvimex.Host
             lock (candado)
             {
                 DataFolder = Path.GetFullPath(dataFolder);
-                Options = options;
-                log.Clear();
                 alertas.Clear();
-                AppSettingsOpened = 0;
                 KeyboardVisible = false;
             }
 
@@ -121,7 +92,6 @@ namespace fenvimex.Host
             DeviceState.Location = options.Location;
             DeviceState.CameraPicture = options.CameraPicture;
             DeviceState.ScannerPicture = options.ScannerPicture;
-            DeviceState.OpenedLinks.Clear();
             Red.Conectar();
 
             Device.PlatformServices = new FormsPlatform();
@@ -195,8 +165,6 @@ namespace fenvimex.Host
 
         internal static void OpenAppSettings()
         {
-            lock (candado)
-                AppSettingsOpened++;
             Avisar("Se abrió la configuración de la aplicación");
         }
 
@@ -213,7 +181,6 @@ namespace fenvimex.Host
         {
             lock (candado)
             {
-                log.Add(linea);
                 if (DataFolder != null)
                     File.AppendAllText(Path.Combine(DataFolder, "host.log"), DateTime.Now.ToString("s") + " " + linea + Environment.NewLine);
             }

@@ -2,7 +2,6 @@
 // permissions, OS, model, location, data folder, what the camera sees). stubs/Host sets it; the
 // defaults are a working phone.
 using System;
-using System.Collections.Generic;
 
 namespace Xamarin.Essentials
 {
@@ -45,14 +44,12 @@ namespace Xamarin.Essentials
         public static event EventHandler ScannerPictureChanged;
 
         /// <summary>
-        /// Addresses opened through Launcher, in order; LinkOpened tells the host at once.
+        /// Tells the host of each address opened through Launcher.
         /// </summary>
-        public static List<string> OpenedLinks { get; } = new List<string>();
         public static event EventHandler<string> LinkOpened;
 
         internal static void OpenLink(string uri)
         {
-            OpenedLinks.Add(uri);
             LinkOpened?.Invoke(null, uri);
         }
     }
