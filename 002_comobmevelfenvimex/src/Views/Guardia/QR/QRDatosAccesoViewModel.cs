@@ -355,6 +355,19 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         }
 
         /// <summary>
+        /// Tells the guard which mandatory fields are still empty, with the busy indicator off;
+        /// true when there is any, so the save stops.
+        /// </summary>
+        protected async Task<bool> AvisarFaltantes(List<string> faltantes)
+        {
+            if (faltantes.Count == 0)
+                return false;
+            IsBusy = false;
+            await MostrarMensaje("Favor de completar los datos obligatorios:\n" + string.Join("\n", faltantes));
+            return true;
+        }
+
+        /// <summary>
         /// Fills the fields every access carries: the guard on duty, the UTC time and the photos
         /// of the chosen access type.
         /// </summary>

@@ -28,12 +28,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             {
                 IsBusy = true;
                 var faltantes = ValidarCamposSalida(InfoQR.NombreDescripcion);
-                if (faltantes.Count > 0)
-                {
-                    IsBusy = false;
-                    await MostrarMensaje("Favor de completar los datos obligatorios:\n" + string.Join("\n", faltantes));
+                if (await AvisarFaltantes(faltantes))
                     return;
-                }
 
                 InfoQR.TipoAccesoVisitante = TipoAccesoVisitante;
                 InfoQR.NumTarjeton = NumTarjeton;

@@ -34,12 +34,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             {
                 IsBusy = true;
                 var faltantes = ValidarCamposEntrada();
-                if (faltantes.Count > 0)
-                {
-                    IsBusy = false;
-                    await MostrarMensaje("Favor de completar los datos obligatorios:\n" + string.Join("\n", faltantes));
+                if (await AvisarFaltantes(faltantes))
                     return;
-                }
 
                 InfoQR.TipoAccesoVisitante = TipoAccesoVisitante;
                 InfoQR.Placas = Placas;

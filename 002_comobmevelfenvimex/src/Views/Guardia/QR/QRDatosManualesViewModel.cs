@@ -95,12 +95,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                     faltantes.Insert(0, "Propiedad a visitar");
                     ColorPickerPropiedades = (Color)Application.Current.Resources["FontColorRed"];
                 }
-                if (faltantes.Count > 0)
-                {
-                    IsBusy = false;
-                    await MostrarMensaje("Favor de completar los datos obligatorios:\n" + string.Join("\n", faltantes));
+                if (await AvisarFaltantes(faltantes))
                     return;
-                }
 
                 var acceso = new AccesoManualContainer
                 {

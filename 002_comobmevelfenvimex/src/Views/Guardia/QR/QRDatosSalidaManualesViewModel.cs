@@ -36,12 +36,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             {
                 IsBusy = true;
                 var faltantes = ValidarCamposSalida(NombreVisitante);
-                if (faltantes.Count > 0)
-                {
-                    IsBusy = false;
-                    await MostrarMensaje("Favor de completar los datos obligatorios:\n" + string.Join("\n", faltantes));
+                if (await AvisarFaltantes(faltantes))
                     return;
-                }
 
                 var acceso = new AccesoManualContainer
                 {
