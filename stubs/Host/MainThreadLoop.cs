@@ -58,7 +58,14 @@ namespace fenvimex.Host
         public override void Post(SendOrPostCallback d, object state)
         {
             Interlocked.Exchange(ref ultimaActividad, Environment.TickCount64);
-            cola.Add((d, state));
+            try
+            {
+                cola.Add((d, state));
+            }
+            catch (InvalidOperationException)
+            {
+                // The phone is switched off (Dispose): what the app still had pending is dropped.
+            }
         }
 
         public override void Send(SendOrPostCallback d, object state)

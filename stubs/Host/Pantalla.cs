@@ -39,7 +39,9 @@ namespace fenvimex.Host
             "  red                         el teléfono pierde la red, o la recupera\n" +
             "  salir                       termina";
 
-        static readonly TimeSpan Quieto = TimeSpan.FromMilliseconds(200);
+        // Longer than the app's pauses that no async void method counts (the 200 ms before the manual
+        // capture page), with room for a busy machine.
+        static readonly TimeSpan Quieto = TimeSpan.FromMilliseconds(500);
         static readonly TimeSpan Limite = TimeSpan.FromSeconds(60);
 
         readonly MainThreadLoop hilo;
