@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using com.obmevel.SharedElementsNetCore.Containers;
 using fenvimex.Host;
@@ -54,13 +55,21 @@ namespace fenvimex.Tests
         public async Task Accesos_ShowsTheFirstGuardOfTheServerOnDuty()
         {
             var pantalla = await Telefono.Registrado(servidor);
-            EnServidor(pantalla, "Luis", "Eva");
+            EnServidor(pantalla, "Luis", "Eva").Guardias[1].MiniFotoGuardia = null;
 
             using var otraVez = Telefono.Reiniciar(pantalla);
             string pagina = otraVez.Execute("ver");
             Assert.Contains("== Accesos ==", pagina);
             Assert.Contains("  Luis Paz\n", pagina);
+            Assert.Contains("(foto", pagina);
             Assert.Contains("[Cambiar guardia]", pagina);
+
+            // A guard without a photo: the placeholder, not the last guard's photo.
+            otraVez.Execute("tocar Cambiar guardia");
+            otraVez.Execute("tocar Activar");
+            pagina = otraVez.Execute("tocar Regresar");
+            Assert.Contains("  Eva Paz\n", pagina);
+            Assert.DoesNotContain("(foto", pagina);
         }
 
         [Fact]
@@ -73,7 +82,17 @@ namespace fenvimex.Tests
             Assert.Contains("Favor de tomar su fotografía.", pantalla.Execute("tocar Registrar"));
             pantalla.Execute("responder Ok");
 
+            // A photo that cannot be written is reported, and the guard takes it again.
+            var bloqueo = Directory.CreateDirectory(Path.Combine(HostPlatform.DataFolder, "FOTOGUARDIA.jpg"));
+            pantalla.Execute("tocar Tomar fotografía");
+            Assert.Contains("Favor de volver a intentarlo", pantalla.Execute("foto " + Telefono.Foto()));
+            Assert.Contains("== AgregarGuardia ==", pantalla.Execute("responder Ok"));
+            bloqueo.Delete();
+
             TomarFoto(pantalla);
+            // Staying on the page after "Cancelar" keeps the photo.
+            pantalla.Execute("tocar Cancelar");
+            pantalla.Execute("responder No");
             string lista = pantalla.Execute("tocar Registrar");
             Assert.Contains("fila 1: Ana Ruiz N/D\n    [Activo]", lista);
             var guardia = Assert.Single(EnServidor(pantalla).Guardias);

@@ -294,7 +294,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                 ApellidoPaterno = guardia.ApellidoPaterno,
                                 ApellidoMaterno = guardia.ApellidoMaterno,
                                 Corporacion = guardia.Corporacion,
-                                SmallProfilePicture64B = Convert.ToBase64String(guardia.MiniFotoGuardia)
+                                SmallProfilePicture64B = guardia.MiniFotoGuardia == null ? null : Convert.ToBase64String(guardia.MiniFotoGuardia)
                             };
 
                             await pdb.GuardadRegistroGuardia(dbGuardia);
@@ -337,6 +337,10 @@ namespace com.obmevel.fenvimex.Views.Guardia
                         imagenMini = Convert.FromBase64String(guardiaDB.SmallProfilePicture64B);
                         ImgSrc = ImageSource.FromStream(() => { return new MemoryStream(imagenMini); });
                     }
+                    else
+                    {
+                        ImgSrc = defaultFotoImgSrc;
+                    }
                     if (!string.IsNullOrEmpty(guardiaDB.Nombre))
                     {
                         // The checks are case-insensitive, and a part containing "N/D" anywhere is
@@ -370,14 +374,16 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 }
                 else
                 {
-                    // If the stored id has no local row, the alert is shown but the name and photo
-                    // from before stay on screen.
+                    // If the stored id has no local row, the alert is shown and the screen goes back
+                    // to the placeholder and an empty name.
+                    NombreGuardia = "";
+                    ImgSrc = defaultFotoImgSrc;
                     DisplayAlertMessage?.Invoke(this, "No se pudo obtener la información del guardia activo.\nFavor de intentar activarlo nuevamente.");
                 }
 
-                // The button text depends on whether a photo was decoded, not on whether a guard
-                // is active. An active guard without a photo still shows "Activar guardia".
-                if (imagenMini == null)
+                // The button text depends on whether the active guard was found, not on whether
+                // a photo was decoded. An active guard without a photo shows "Cambiar guardia".
+                if (guardiaDB == null)
                 {
                     EstadoGuardia = "Activar guardia";
                 }

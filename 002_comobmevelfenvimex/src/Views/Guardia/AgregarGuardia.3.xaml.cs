@@ -526,7 +526,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                                 ApellidoPaterno = item.ApellidoPaterno,
                                                 ApellidoMaterno = item.ApellidoMaterno,
                                                 Corporacion = item.Corporacion,
-                                                SmallProfilePicture64B = Convert.ToBase64String(item.MiniFotoGuardia)
+                                                SmallProfilePicture64B = item.MiniFotoGuardia == null ? null : Convert.ToBase64String(item.MiniFotoGuardia)
                                             };
 
                                             await db.GuardadRegistroGuardia(guardiadb);

@@ -37,14 +37,13 @@ namespace com.obmevel.fenvimex.Views.Guardia
 
         private void ProcesoCancelar()
         {
-            // Temporary files are erased before the check, so they are gone even when the user
-            // then chooses to stay on the page.
-            viewModel.EraseFiles();
             // ValidarDatos(false) returning 31 is treated as "nothing entered", so the page leaves
             // without asking; any other result means there is input to lose, and the user must
-            // confirm.
+            // confirm. Temporary files are erased only when the page is left, so they stay when
+            // the user chooses to stay on the page.
             if (viewModel.ValidarDatos(false) == 31)
             {
+                viewModel.EraseFiles();
                 Shell.Current.GoToAsync("..");
             }
             else
@@ -54,6 +53,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                     bool answer = await DisplayAlert("Confirmar", "¿Desea descartar los cambios?", "Sí", "No");
                     if (answer)
                     {
+                        viewModel.EraseFiles();
                         await Shell.Current.GoToAsync("..");
                     }
                 });

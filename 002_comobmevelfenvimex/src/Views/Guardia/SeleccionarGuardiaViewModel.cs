@@ -202,9 +202,8 @@ namespace com.obmevel.fenvimex.Views.Guardia
                     {
                         foreach (GuardiasContainer guardiaCont in appRes.InternalObject)
                         {
-                            // MiniFotoGuardia must be non-null, because Convert.ToBase64String
-                            // throws on null. The photo is stored as base64 text and decoded again
-                            // when the list is rebuilt.
+                            // The photo is stored as base64 text and decoded again when the list
+                            // is rebuilt; a guard without one is stored without it.
                             GuardiaTableDB regDB = new GuardiaTableDB()
                             {
                                 IDGuardia = guardiaCont.IdGuardia,
@@ -212,7 +211,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                 ApellidoPaterno = guardiaCont.ApellidoPaterno,
                                 ApellidoMaterno = guardiaCont.ApellidoMaterno,
                                 Corporacion = guardiaCont.Corporacion,
-                                SmallProfilePicture64B = Convert.ToBase64String(guardiaCont.MiniFotoGuardia)
+                                SmallProfilePicture64B = guardiaCont.MiniFotoGuardia == null ? null : Convert.ToBase64String(guardiaCont.MiniFotoGuardia)
                             };
                             await db.GuardadRegistroGuardia(regDB);
                         }
@@ -230,7 +229,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 {
                     GuardiasContainer cont = new GuardiasContainer();
                     cont.IdGuardia = regDB.IDGuardia;
-                    cont.MiniFotoGuardia = Convert.FromBase64String(regDB.SmallProfilePicture64B);
+                    cont.MiniFotoGuardia = string.IsNullOrEmpty(regDB.SmallProfilePicture64B) ? null : Convert.FromBase64String(regDB.SmallProfilePicture64B);
                     cont.NombreCompletoGuardia = regDB.Nombre + " " + regDB.ApellidoPaterno + " " + regDB.ApellidoMaterno;
                     // Only the row whose id equals the stored active id gets the "Activo" look.
                     // With no active id, every row shows "Activar".

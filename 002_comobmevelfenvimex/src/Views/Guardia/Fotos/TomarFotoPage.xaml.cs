@@ -406,9 +406,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.Fotos
             }
             catch (Exception)
             {
-                // On any write failure the partial file is removed, but the path is still
-                // returned. Callers therefore treat a non-empty path as success even if nothing
-                // was written.
+                // On any write failure the partial file is removed and null is returned, so the
+                // caller reports the failure through MostrarError.
                 try
                 {
                     if (System.IO.File.Exists(newFile))
@@ -417,6 +416,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.Fotos
                     }
                 }
                 catch (Exception) { }
+                newFile = null;
             }
             return newFile;
         }
