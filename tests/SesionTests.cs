@@ -22,18 +22,26 @@ namespace fenvimex.Tests
         {
             using var pantalla = await Telefono.Registrado(servidor);
             string id = (string)pantalla.App.Properties["fenvimexusr"];
-            lock (servidor.Estado)
+            var dispositivo = servidor.Estado.Dispositivos[id];
+            void Expirar()
             {
-                var dispositivo = servidor.Estado.Dispositivos[id];
-                dispositivo.Guardias.Add(new GuardiaContainerResp { IdGuardia = "g-sesion", Nombre = "Tomás", MiniFotoGuardia = new byte[] { 1 }, Tabla = dispositivo.Tabla });
-                foreach (var sesion in servidor.Estado.Sesiones.Where(s => s.Value.IdDispositivo == id).ToList())
-                    servidor.Estado.Sesiones[sesion.Key] = sesion.Value with { ExpiraUtc = DateTime.UtcNow };
+                lock (servidor.Estado)
+                    foreach (var sesion in servidor.Estado.Sesiones.Where(s => s.Value.IdDispositivo == id).ToList())
+                        servidor.Estado.Sesiones[sesion.Key] = sesion.Value with { ExpiraUtc = DateTime.UtcNow };
             }
+            lock (servidor.Estado)
+                dispositivo.Guardias.Add(new GuardiaContainerResp { IdGuardia = "g-sesion", Nombre = "Tomás", MiniFotoGuardia = new byte[] { 1 }, Tabla = dispositivo.Tabla });
+            Expirar();
 
             pantalla.Execute("tocar Configuración");
             string pagina = pantalla.Execute("tocar Accesos");
             Assert.Contains("Tomás", pagina);
             Assert.DoesNotContain("Alerta", pagina);
+
+            // A new login that brings other permissions ends the call with an error.
+            dispositivo.PermisosPantallas = 3;
+            Expirar();
+            Assert.Contains("No se pudo leer la información", pantalla.Execute("tocar Bitácora"));
         }
 
         [Fact]

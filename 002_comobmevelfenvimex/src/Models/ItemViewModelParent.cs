@@ -44,9 +44,10 @@ namespace com.obmevel.fenvimex.Models
             }
 		}
 		/// <summary>
-		/// Shared across all instances and guards ActualizarValoresFraccionamiento.
+		/// Shared across all instances and guards ActualizarValoresFraccionamiento (1 while a refresh
+		/// runs).
 		/// </summary>
-		private static bool flagRefreshingProps = false;
+		private static int flagRefreshingProps = 0;
 		
 		private static RegistrosBitacoraContainer regBit = null;
 
@@ -245,15 +246,13 @@ namespace com.obmevel.fenvimex.Models
 			var db = await FenviMexDB.Instance;
 
 			//Realizamos las operaciones en una sola block
-			if (!flagRefreshingProps)
+			// flagRefreshingProps is static and is tested and set in one step, so one refresh runs
+			// at a time across all view models. A call that finds it set does nothing and leaves
+			// RefreshUTCTime unchanged.
+			if (System.Threading.Interlocked.Exchange(ref flagRefreshingProps, 1) == 0)
 			{
 				try
 				{
-					// flagRefreshingProps is static, so one refresh runs at a time across all view
-					// models. A call that finds it set does nothing and leaves RefreshUTCTime
-					// unchanged.
-					flagRefreshingProps = true;
-
 					//Aquí vamos a ver si existe Internet, en caso de que existe
 					//ordenamos al sistema que pida los efectivamente los valores actuales de la propiedad
 					if (CheckNetwork() == 0)
@@ -300,7 +299,7 @@ namespace com.obmevel.fenvimex.Models
 				{
 					// The flag is cleared even when the refresh or the catch-block write throws,
 					// so a failed run never blocks later refreshes.
-					flagRefreshingProps = false;
+					flagRefreshingProps = 0;
 				}
 			}
 		}
@@ -476,8 +475,9 @@ namespace com.obmevel.fenvimex.Models
 								// previous mask, and the new one is in Properties.
 								ChangeShellOptions();
 								CambioPermisos?.Invoke(this, permisosPantallas);
-								// On a permission change func is not run again. The returned value
-								// is whatever result held after the failed first attempt.
+								// On a permission change func is not run again, and the call ends
+								// with -1 (GENERAL_ERROR), as any other failed re-login.
+								result = new GeneralResult<T> { InternalObject = null, Res = -1 };
 								return result;
 							}
 
@@ -678,6 +678,7 @@ namespace com.obmevel.fenvimex.Models
 
 								ChangeShellOptions();
 								CambioPermisos?.Invoke(this, permisosPantallas);
+								result = new GeneralResult<T> { InternalObject = null, Res = -1 };
 								return result;
 							}
 
@@ -869,6 +870,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
+                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
                                 return result;
                             }
 
@@ -1060,6 +1062,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
+                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
                                 return result;
                             }
 
@@ -1251,6 +1254,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
+                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
                                 return result;
                             }
 
@@ -1442,6 +1446,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
+                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
                                 return result;
                             }
 
@@ -1633,6 +1638,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
+                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
                                 return result;
                             }
 
