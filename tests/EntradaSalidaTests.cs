@@ -61,6 +61,8 @@ namespace fenvimex.Tests
             var invitacion = servidor.Estado.Invitaciones.Single(i => i.QR == "QR-UNA-VEZ");
             try
             {
+                // The pass's key, with characters that a query string reserves, reaches the data page whole.
+                invitacion.QR = "QR+UNA/VEZ=&";
                 for (int vez = 1; vez <= 2; vez++)
                 {
                     pantalla.Execute("tocar Registrar Entrada");
@@ -80,6 +82,7 @@ namespace fenvimex.Tests
             finally
             {
                 invitacion.Usos = 0;
+                invitacion.QR = "QR-UNA-VEZ";
             }
         }
 
@@ -113,7 +116,8 @@ namespace fenvimex.Tests
             pantalla.Execute("cambiar Vehicular");
             Assert.Contains("obligatorios:\nNúmero tarjetón", pantalla.Execute("tocar Registrar salida"));
             pantalla.Execute("responder Ok");
-            pantalla.Execute("escribir \"Número tarjetón\" T12");
+            // Pasted in lower case with a rejected character inside: upper case, without it, and no endless loop.
+            Assert.True(Task.Run(() => pantalla.Execute("escribir \"Número tarjetón\" t1#2")).Wait(30000));
             Assert.Contains("Salida registrada", pantalla.Execute("tocar Registrar salida"));
 
             var registro = servidor.Estado.Bitacora.Last();

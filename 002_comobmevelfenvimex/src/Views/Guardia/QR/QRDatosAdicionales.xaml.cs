@@ -176,14 +176,17 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         private void OnTextChangedToUppercase(object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
-            ((Xamarin.Forms.Entry)sender).Text = e.NewTextValue.ToUpperInvariant();
+            // A value set in this handler is applied once it returns, and raises TextChanged again;
+            // text already in upper case is not set again, so a rejected value does not come back.
+            if (e.NewTextValue != e.NewTextValue?.ToUpperInvariant())
+                ((Xamarin.Forms.Entry)sender).Text = e.NewTextValue.ToUpperInvariant();
             if (!string.IsNullOrWhiteSpace(e.NewTextValue))
             {
-                // A rejected value loses only its last character, on the assumption that the
-                // newest keystroke is at the end. Assigning Text raises TextChanged again, so the
-                // shortened value is checked on the next pass.
+                // A rejected value loses its rejected characters, wherever they are. Assigning
+                // Text raises TextChanged again, so the shortened value is checked on the next
+                // pass.
                 bool isValid = e.NewTextValue.ToCharArray().All(x => !specialCharacters.Contains(x));
-                ((Xamarin.Forms.Entry)sender).Text = isValid ? e.NewTextValue.ToUpperInvariant() : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                ((Xamarin.Forms.Entry)sender).Text = isValid ? e.NewTextValue.ToUpperInvariant() : string.Concat(e.NewTextValue.Where(x => !specialCharacters.Contains(x)));
             }
         }
     }

@@ -238,20 +238,23 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         /// <summary>
         /// Setting Text raises TextChanged again. The second pass sees text that is already upper
-        /// case, so it sets the same value and the loop stops.
+        /// case and without rejected characters, so it sets the same value and the loop stops.
         /// </summary>
         private void OnTextChangedToUppercase(object sender, TextChangedEventArgs e)
         {
-            (sender as Entry).Text = e.NewTextValue.ToUpperInvariant();
+            // A value set in this handler is applied once it returns, and raises TextChanged again;
+            // text already in upper case is not set again, so a rejected value does not come back.
+            if (e.NewTextValue != e.NewTextValue?.ToUpperInvariant())
+                (sender as Entry).Text = e.NewTextValue.ToUpperInvariant();
 
-            // A rejected entry drops only the last character, the one just typed. Because the list
+            // A rejected entry drops its rejected characters, wherever they are. Because the list
             // includes the space, spaces are rejected too.
             if (!string.IsNullOrWhiteSpace(e.NewTextValue))
             {
                 //Allows only alphabetic and numeric characters
                 var consistent = e.NewTextValue.ToCharArray().All(x => !specialCharacters.Contains(x));
 
-                (sender as Entry).Text = consistent ? e.NewTextValue.ToUpperInvariant() : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                (sender as Entry).Text = consistent ? e.NewTextValue.ToUpperInvariant() : string.Concat(e.NewTextValue.Where(x => !specialCharacters.Contains(x)));
             }
         }
     }

@@ -87,15 +87,17 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         private void OnTextChangedToUppercase(object sender, TextChangedEventArgs e)
         {
-            (sender as Entry).Text = e.NewTextValue.ToUpperInvariant();
+            // A value set in this handler is applied once it returns, and raises TextChanged again;
+            // text already in upper case is not set again, so a rejected value does not come back.
+            if (e.NewTextValue != e.NewTextValue?.ToUpperInvariant())
+                (sender as Entry).Text = e.NewTextValue.ToUpperInvariant();
             if(!string.IsNullOrWhiteSpace(e.NewTextValue))
             {
-                // Only the last character is dropped, on the assumption that a special character
-                // arrives as the newest keystroke; setting Text here raises this handler again
-                // with the shortened value.
+                // The special characters are dropped wherever they are; setting Text here raises
+                // this handler again with the shortened value.
                 bool match = e.NewTextValue.ToCharArray().All(x => !specialCharacters.Contains(x));
 
-                (sender as Entry).Text = match ? e.NewTextValue.ToUpperInvariant() : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                (sender as Entry).Text = match ? e.NewTextValue.ToUpperInvariant() : string.Concat(e.NewTextValue.Where(x => !specialCharacters.Contains(x)));
             }
         }
     }

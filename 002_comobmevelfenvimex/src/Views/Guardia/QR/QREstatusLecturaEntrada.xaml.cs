@@ -54,7 +54,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         protected async void OnMostrarPaginaDatosAdicionales(object sender, string codigoQR)
         {
-            await Shell.Current.GoToAsync($"QRDatosAdicionales?token={codigoQR}");
+            await Shell.Current.GoToAsync($"QRDatosAdicionales?token={Uri.EscapeDataString(codigoQR)}");
         }
 
         private async void OnNoQRCodeDetected(object sender, EventArgs e)

@@ -493,8 +493,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         /// <summary>
         /// Red result. The caller chooses the follow-up code: -1 for deleted, inactive or
-        /// undetermined codes, and -2 for out of schedule. It reads data without a null check, so
-        /// callers must pass a loaded record.
+        /// undetermined codes, and -2 for out of schedule. An undetermined code may come without a
+        /// record, which leaves the details empty.
         /// </summary>
         private void MostrarEstatusRojo(ResultadoInfoCodigoQR data, string estatus, string mensaje, TextAlignment txtAl, short pblAccessoPermitido = -1)
         {
@@ -510,9 +510,9 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             EstadoRojoDatos = mensaje;
             MessageRojoAlignment = txtAl;
 
-            ValorDetalleQR = data.NombreDescripcion;
-            CategoriaQR = data.StrTipoVisitante;
-            NombreCasa = data.NombreCasaAutor;
+            ValorDetalleQR = data?.NombreDescripcion;
+            CategoriaQR = data?.StrTipoVisitante;
+            NombreCasa = data?.NombreCasaAutor;
 
             CambiarVisibilidadFrames(() =>
             {
@@ -521,7 +521,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         }
 
         /// <summary>
-        /// Yellow result. The follow-up code is always -2. Like the red variant, it reads data
+        /// Yellow result. The follow-up code is always -2. Unlike the red variant, it reads data
         /// without a null check.
         /// </summary>
         private void MostrarEstatusAmarillo(ResultadoInfoCodigoQR data, string estatus, string mensaje, TextAlignment txtAl)

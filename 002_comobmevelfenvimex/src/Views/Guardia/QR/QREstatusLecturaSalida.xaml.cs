@@ -33,7 +33,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
         private async void OnMostrarPaginaDatosAdicionales(object sender, string codigoQR)
         {
-            await Shell.Current.GoToAsync($"QRDatosSalidaAdicionales?token={codigoQR}");
+            await Shell.Current.GoToAsync($"QRDatosSalidaAdicionales?token={Uri.EscapeDataString(codigoQR)}");
         }
 
         private async void OnNoQRCodeDetected(object sender, EventArgs e)
