@@ -388,6 +388,7 @@ namespace com.obmevel.fenvimex.Views.Login
 						if (await db.GuardadRegistroFraccionamientos(fracciostablaDB) == 0)
 						{
 							await db.DeleteTableFraccionamientos();
+							await db.DeleteTablePropiedades();
 
 							res = -1;
 							break;
@@ -413,6 +414,8 @@ namespace com.obmevel.fenvimex.Views.Login
 								break;
 							}
 						}
+						if (res != 0)
+							break;
 					}
 				}
 				catch (Exception)

@@ -61,11 +61,14 @@ namespace com.obmevel.fenvimex.Views.Login
 
         private async Task AnimateLogo()
         {
+            // This flag keeps bump animations from overlapping. A call that arrives while one is
+            // still running does nothing, and leaves the flag to the running one.
+            if (!viewModel.FinalizaAnimacion)
+                return;
             try
             {
-                // This flag keeps bump animations from overlapping. A call that arrives while one
-                // is still running does nothing. The finally block sets the flag back even if
-                // ScaleTo throws, so later bumps can still run.
+                // The finally block sets the flag back even if ScaleTo throws, so later bumps can
+                // still run.
                 if (viewModel.FinalizaAnimacion)
                 {
                     viewModel.FinalizaAnimacion = false;
