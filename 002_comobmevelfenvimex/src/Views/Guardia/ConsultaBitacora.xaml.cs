@@ -31,7 +31,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
             viewModel.MostrarMensaje = OnMostrarMensaje;
             viewModel.ClosePopUp += OnClosePopUp;
             viewModel.ShowPopUp += OnShowPopUp;
-            // The footer (.2) and the row (.4) are built in code, so they are set here once the
+            // The footer and the row are built in code, so they are set here once the
             // XAML elements exist.
             popupLayout.PopupView.FooterTemplate = LoadFooterTemplate();
             avisosListView.ItemTemplate = new DataTemplate(LoadItemTemplate);
