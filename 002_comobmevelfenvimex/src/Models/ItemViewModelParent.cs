@@ -13,6 +13,7 @@ using com.obmevel.fenvimex.Containers.DB;
 using System.Net.Http;
 using com.obmevel.fenvimex.Network;
 using com.obmevel.fenvimex.Containers;
+using com.obmevel.SharedElementsNetCore.Global;
 
 namespace com.obmevel.fenvimex.Models
 {
@@ -316,13 +317,13 @@ namespace com.obmevel.fenvimex.Models
 			var current = Connectivity.NetworkAccess;
 			if (current != NetworkAccess.Internet)
 			{
-				return 2006;
+				return GlobalConstants.NO_INTERNET_DETECTED;
 			}
 
 			var respServerName = businessLogic.CheckServerName();
 			if (respServerName != 0)
 			{
-				return 2006;
+				return GlobalConstants.NO_INTERNET_DETECTED;
 			}
 
 				return 0;
@@ -383,18 +384,18 @@ namespace com.obmevel.fenvimex.Models
 				// while 2006 is not.
 				if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
 				{
-					result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+					result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
 					return result;
 				}
 				else if (ex.Message.ToLower().Contains("timed out"))
 				{
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-					result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+					result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 					return result;
 				}
 
 				businessLogic.LogEvent("Conexion_fallida_servidor");
-				result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+				result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
 				return result;
 			}
 			catch (TaskCanceledException ex2)
@@ -403,12 +404,12 @@ namespace com.obmevel.fenvimex.Models
 				// branch below do not return. They leave lastException null, so control skips the
 				// re-login block and the final return hands back this 2008 result.
 				businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-				result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+				result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 			}
 			catch (TimeoutException ex3)
 			{
 				businessLogic.LogEvent("TimeoutException_conexion_servidor");
-				result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+				result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 			}
 			catch (Exception ex4)
 			{
@@ -477,7 +478,7 @@ namespace com.obmevel.fenvimex.Models
 								CambioPermisos?.Invoke(this, permisosPantallas);
 								// On a permission change func is not run again, and the call ends
 								// with -1 (GENERAL_ERROR), as any other failed re-login.
-								result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+								result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
 								return result;
 							}
 
@@ -497,41 +498,41 @@ namespace com.obmevel.fenvimex.Models
 						// Any other MobileServiceInvalidOperationException maps to 2016.
 						if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 						{
-							result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
 							return result;
 						}
 
-						result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
 						return result;
 					}
 					catch (HttpRequestException ex3)
 					{
 						if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
 						{
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
 							return result;
 						}
 						else if (ex3.Message.ToLower().Contains("timed out"))
 						{
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 							return result;
 						}
 
 						businessLogic.LogEvent("Conexion_fallida_servidor");
-						result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
 						return result;
 					}
 					catch (TaskCanceledException ex4)
 					{
 						businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-						result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 						return result;
 					}
 					catch (TimeoutException ex5)
 					{
 						businessLogic.LogEvent("TimeoutException_conexion_servidor");
-						result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 						return result;
 					}
 					catch (Exception ex3)
@@ -541,13 +542,13 @@ namespace com.obmevel.fenvimex.Models
 						businessLogic.LogEvent("Exception_conexion_servidor", logData);
 						// A null logResp or ServiceResp also ends here, because dereferencing it
 						// throws. The caller sees -1 and the message is logged.
-						result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
 						return result;
 					}
 				}
 				else
 				{
-					result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+					result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
 					return result;
 				}
 			}
@@ -601,29 +602,29 @@ namespace com.obmevel.fenvimex.Models
 			{
 				if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
 				{
-					result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+					result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
 					return result;
 				}
 				else if (ex.Message.ToLower().Contains("timed out"))
 				{
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-					result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+					result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 					return result;
 				}
 
 				businessLogic.LogEvent("Conexion_fallida_servidor");
-				result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+				result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
 				return result;
 			}
 			catch (TaskCanceledException ex2)
 			{
 				businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-				result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+				result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 			}
 			catch (TimeoutException ex3)
 			{
 				businessLogic.LogEvent("TimeoutException_conexion_servidor");
-				result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+				result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 			}
 			catch (Exception ex4)
 			{
@@ -678,7 +679,7 @@ namespace com.obmevel.fenvimex.Models
 
 								ChangeShellOptions();
 								CambioPermisos?.Invoke(this, permisosPantallas);
-								result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+								result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
 								return result;
 							}
 
@@ -696,41 +697,41 @@ namespace com.obmevel.fenvimex.Models
 					{
 						if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 						{
-							result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
 							return result;
 						}
 
-						result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
 						return result;
 					}
 					catch (HttpRequestException ex3)
 					{
 						if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
 						{
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
 							return result;
 						}
 						else if (ex3.Message.ToLower().Contains("timed out"))
 						{
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 							return result;
 						}
 
 						businessLogic.LogEvent("Conexion_fallida_servidor");
-						result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
 						return result;
 					}
 					catch (TaskCanceledException ex4)
 					{
 						businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-						result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 						return result;
 					}
 					catch (TimeoutException ex5)
 					{
 						businessLogic.LogEvent("TimeoutException_conexion_servidor");
-						result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
 						return result;
 					}
 					catch (Exception ex3)
@@ -738,13 +739,13 @@ namespace com.obmevel.fenvimex.Models
 						Dictionary<string, string> logData = new Dictionary<string, string>();
 						logData.Add("mensaje", ex3.Message ?? string.Empty);
 						businessLogic.LogEvent("Exception_conexion_servidor", logData);
-						result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+						result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
 						return result;
 					}
 				}
 				else
 				{
-					result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+					result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
 					return result;
 				}
 			}
@@ -793,29 +794,29 @@ namespace com.obmevel.fenvimex.Models
             {
                 if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
                 {
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
                     return result;
                 }
                 else if (ex.Message.ToLower().Contains("timed out"))
                 {
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                     return result;
                 }
 
                 businessLogic.LogEvent("Conexion_fallida_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                 return result;
             }
             catch (TaskCanceledException ex2)
             {
                 businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (TimeoutException ex3)
             {
                 businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (Exception ex4)
             {
@@ -870,7 +871,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
-                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                                result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                                 return result;
                             }
 
@@ -888,41 +889,41 @@ namespace com.obmevel.fenvimex.Models
                     {
                         if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
-                            result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+                            result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
                             return result;
                         }
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
                         return result;
                     }
                     catch (HttpRequestException ex3)
                     {
                         if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
                         {
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
                             return result;
                         }
                         else if (ex3.Message.ToLower().Contains("timed out"))
                         {
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                             return result;
                         }
 
                         businessLogic.LogEvent("Conexion_fallida_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                         return result;
                     }
                     catch (TaskCanceledException ex4)
                     {
                         businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (TimeoutException ex5)
                     {
                         businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (Exception ex3)
@@ -931,13 +932,13 @@ namespace com.obmevel.fenvimex.Models
                         logData.Add("mensaje", ex3.Message ?? string.Empty);	
                         businessLogic.LogEvent("Exception_conexion_servidor", logData);
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                         return result;
                     }
                 }
                 else
                 {
-                    result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                    result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                     return result;
                 }
             }
@@ -986,29 +987,29 @@ namespace com.obmevel.fenvimex.Models
             {
                 if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
                 {
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
                     return result;
                 }
                 else if (ex.Message.ToLower().Contains("timed out"))
                 {
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                     return result;
                 }
 
                 businessLogic.LogEvent("Conexion_fallida_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                 return result;
             }
             catch (TaskCanceledException ex2)
             {
                 businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (TimeoutException ex3)
             {
                 businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (Exception ex4)
             {
@@ -1062,7 +1063,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
-                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                                result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                                 return result;
                             }
 
@@ -1080,41 +1081,41 @@ namespace com.obmevel.fenvimex.Models
                     {
                         if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
-                            result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+                            result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
                             return result;
                         }
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
                         return result;
                     }
                     catch (HttpRequestException ex3)
                     {
                         if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
                         {
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
                             return result;
                         }
                         else if (ex3.Message.ToLower().Contains("timed out"))
                         {
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                             return result;
                         }
 
                         businessLogic.LogEvent("Conexion_fallida_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                         return result;
                     }
                     catch (TaskCanceledException ex4)
                     {
                         businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (TimeoutException ex5)
                     {
                         businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (Exception ex3)
@@ -1123,13 +1124,13 @@ namespace com.obmevel.fenvimex.Models
                         logData.Add("mensaje", ex3.Message ?? string.Empty);	
                         businessLogic.LogEvent("Exception_conexion_servidor", logData);
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                         return result;
                     }
                 }
                 else
                 {
-                    result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                    result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                     return result;
                 }
             }
@@ -1178,29 +1179,29 @@ namespace com.obmevel.fenvimex.Models
             {
                 if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
                 {
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
                     return result;
                 }
                 else if (ex.Message.ToLower().Contains("timed out"))
                 {
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                     return result;
                 }
 
                 businessLogic.LogEvent("Conexion_fallida_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                 return result;
             }
             catch (TaskCanceledException ex2)
             {
                 businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (TimeoutException ex3)
             {
                 businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (Exception ex4)
             {
@@ -1254,7 +1255,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
-                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                                result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                                 return result;
                             }
 
@@ -1272,41 +1273,41 @@ namespace com.obmevel.fenvimex.Models
                     {
                         if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
-                            result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+                            result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
                             return result;
                         }
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
                         return result;
                     }
                     catch (HttpRequestException ex3)
                     {
                         if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
                         {
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
                             return result;
                         }
                         else if (ex3.Message.ToLower().Contains("timed out"))
                         {
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                             return result;
                         }
 
                         businessLogic.LogEvent("Conexion_fallida_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                         return result;
                     }
                     catch (TaskCanceledException ex4)
                     {
                         businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (TimeoutException ex5)
                     {
                         businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (Exception ex3)
@@ -1315,13 +1316,13 @@ namespace com.obmevel.fenvimex.Models
                         logData.Add("mensaje", ex3.Message ?? string.Empty);	
                         businessLogic.LogEvent("Exception_conexion_servidor", logData);
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                         return result;
                     }
                 }
                 else
                 {
-                    result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                    result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                     return result;
                 }
             }
@@ -1370,29 +1371,29 @@ namespace com.obmevel.fenvimex.Models
             {
                 if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
                 {
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
                     return result;
                 }
                 else if (ex.Message.ToLower().Contains("timed out"))
                 {
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                     return result;
                 }
 
                 businessLogic.LogEvent("Conexion_fallida_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                 return result;
             }
             catch (TaskCanceledException ex2)
             {
                 businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (TimeoutException ex3)
             {
                 businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (Exception ex4)
             {
@@ -1446,7 +1447,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
-                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                                result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                                 return result;
                             }
 
@@ -1464,41 +1465,41 @@ namespace com.obmevel.fenvimex.Models
                     {
                         if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
-                            result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+                            result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
                             return result;
                         }
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
                         return result;
                     }
                     catch (HttpRequestException ex3)
                     {
                         if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
                         {
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
                             return result;
                         }
                         else if (ex3.Message.ToLower().Contains("timed out"))
                         {
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                             return result;
                         }
 
                         businessLogic.LogEvent("Conexion_fallida_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                         return result;
                     }
                     catch (TaskCanceledException ex4)
                     {
                         businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (TimeoutException ex5)
                     {
                         businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (Exception ex3)
@@ -1507,13 +1508,13 @@ namespace com.obmevel.fenvimex.Models
                         logData.Add("mensaje", ex3.Message ?? string.Empty);	
                         businessLogic.LogEvent("Exception_conexion_servidor", logData);
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                         return result;
                     }
                 }
                 else
                 {
-                    result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                    result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                     return result;
                 }
             }
@@ -1562,29 +1563,29 @@ namespace com.obmevel.fenvimex.Models
             {
                 if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
                 {
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2006 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.NO_INTERNET_DETECTED };
                     return result;
                 }
                 else if (ex.Message.ToLower().Contains("timed out"))
                 {
 					businessLogic.LogEvent("Conexion_servidor_TimedOut");
-                    result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                    result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                     return result;
                 }
 
                 businessLogic.LogEvent("Conexion_fallida_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2007 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                 return result;
             }
             catch (TaskCanceledException ex2)
             {
                 businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (TimeoutException ex3)
             {
                 businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+                result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (Exception ex4)
             {
@@ -1638,7 +1639,7 @@ namespace com.obmevel.fenvimex.Models
 
                                 ChangeShellOptions();
                                 CambioPermisos?.Invoke(this, permisosPantallas);
-                                result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                                result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                                 return result;
                             }
 
@@ -1656,41 +1657,41 @@ namespace com.obmevel.fenvimex.Models
                     {
                         if (ex2.Response != null && ex2.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                         {
-                            result = new GeneralResult<T> { InternalObject = null, Res = 2017 };
+                            result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
                             return result;
                         }
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2016 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
                         return result;
                     }
                     catch (HttpRequestException ex3)
                     {
                         if (ex3.Message.ToLower().Contains("network") && ex3.Message.ToLower().Contains("unreachable"))
                         {
-							result = new GeneralResult<T> { InternalObject = null, Res = 2006 };
+							result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
                             return result;
                         }
                         else if (ex3.Message.ToLower().Contains("timed out"))
                         {
 							businessLogic.LogEvent("Conexion_servidor_TimedOut");
-							result = new GeneralResult<T> { InternalObject = default, Res = 2008 };
+							result = new GeneralResult<T> { InternalObject = default, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                             return result;
                         }
 
                         businessLogic.LogEvent("Conexion_fallida_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2007 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                         return result;
                     }
                     catch (TaskCanceledException ex4)
                     {
                         businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (TimeoutException ex5)
                     {
                         businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                        result = new GeneralResult<T> { InternalObject = null, Res = 2008 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                         return result;
                     }
                     catch (Exception ex3)
@@ -1699,13 +1700,13 @@ namespace com.obmevel.fenvimex.Models
                         logData.Add("mensaje", ex3.Message ?? string.Empty);	
                         businessLogic.LogEvent("Exception_conexion_servidor", logData);
 
-                        result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                        result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                         return result;
                     }
                 }
                 else
                 {
-                    result = new GeneralResult<T> { InternalObject = null, Res = -1 };
+                    result = new GeneralResult<T> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
                     return result;
                 }
             }
@@ -1769,29 +1770,29 @@ namespace com.obmevel.fenvimex.Models
             {
                 if (ex.Response != null && ex.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2017 };
+                    result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED };
                     return result;
                 }
 
-                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2016 };
+                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION };
                 return result;
             }
             catch (HttpRequestException ex)
             {
                 if (ex.Message.ToLower().Contains("network") && ex.Message.ToLower().Contains("unreachable"))
                 {
-                    result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2006 };
+                    result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.NO_INTERNET_DETECTED };
                     return result;
                 }
                 else if (ex.Message.ToLower().Contains("timed out"))
                 {
                     businessLogic.LogEvent("Conexion_servidor_TimedOut");
-                    result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2008 };
+                    result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
                     return result;
                 }
 
                 businessLogic.LogEvent("Conexion_fallida_servidor");
-                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2007 };
+                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_FAILURE };
                 return result;
             }
             catch (TaskCanceledException ex2)
@@ -1799,19 +1800,19 @@ namespace com.obmevel.fenvimex.Models
                 // Cancellation and timeout do not return early. They fall through to the final
                 // return with 2008.
                 businessLogic.LogEvent("TaskCanceledException_conexion_servidor");
-                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2008 };
+                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (TimeoutException ex3)
             {
                 businessLogic.LogEvent("TimeoutException_conexion_servidor");
-                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = 2008 };
+                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.SERVER_CONNECTION_TIMEOUT };
             }
             catch (Exception ex)
             {
                 Dictionary<string, string> logData = new Dictionary<string, string>();	
                 logData.Add("mensaje", ex.Message ?? string.Empty);	
                 businessLogic.LogEvent("Exception_conexion_servidor", logData);
-                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = -1 };
+                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = null, Res = GlobalConstants.GENERAL_ERROR };
             }
 
             return result;

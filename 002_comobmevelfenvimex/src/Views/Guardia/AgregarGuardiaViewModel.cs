@@ -15,6 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using com.obmevel.fenvimex.Containers.DB;
 using com.obmevel.fenvimex.DB;
+using com.obmevel.SharedElementsNetCore.Global;
 
 namespace com.obmevel.fenvimex.Views.Guardia
 {
@@ -615,37 +616,37 @@ namespace com.obmevel.fenvimex.Views.Guardia
             // including unknown ones, shows an error.
             switch (finalRes.Res)
             {
-                case 2008:
+                case GlobalConstants.SERVER_CONNECTION_TIMEOUT:
                     await MostrarMensajeError("No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.");
                     break;
-                case 2007:
+                case GlobalConstants.SERVER_CONNECTION_FAILURE:
                     await MostrarMensajeError("No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.");
                     break;
-                case 2006:
+                case GlobalConstants.NO_INTERNET_DETECTED:
                     await MostrarMensajeError("No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.");
                     break;
-                case 2000:
+                case GlobalConstants.EXCEPTION_AT_SERVER_SIDE:
                     await MostrarMensajeError("No se pudo leer la información.\nOcurrió un problema del lado del servidor.");
                     break;
-                case 2015:
+                case GlobalConstants.INVALID_ENCRYPTED_VALUE:
                     await MostrarMensajeError("No se pudo leer la información.\nLos valores de seguridad no corresponden.");
                     break;
-                case 2022:
+                case GlobalConstants.INVALID_TABLE_VALUE:
                     await MostrarMensajeError("No se pudo leer la información.\nLos valores de seguridad no corresponden.");
                     break;
                 // This result clears the stored credentials and sends the user to the access
                 // route. The caller still receives the code and continues its own handling
                 // afterwards.
-                case 2017:
+                case GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED:
                     await MostrarMensajeError("Este dispositivo ya no está autorizado.\nFavor de contactar a su administrador");
                     await ClearUsernameCredentials();
                     await Shell.Current.GoToAsync("//Accesos");
                     break;
-                case 2021:
+                case GlobalConstants.CANNOT_ENCRYPT_VAL_VALUE:
                     await MostrarMensajeError("No se pudo leer la información.\nLos valores de seguridad no corresponden.");
                     break;
-                case 0:
-                case -2:
+                case GlobalConstants.OK:
+                case GlobalConstants.NO_DATA_FOUND:
 
                     break;
                 default:
@@ -740,51 +741,51 @@ namespace com.obmevel.fenvimex.Views.Guardia
 
             // On any failure the busy flag is released before the error message is awaited, so the
             // user can edit the form and retry.
-            if (finalRes.Res != 0)
+            if (finalRes.Res != GlobalConstants.OK)
             {
                 IsBusy = false;
             }
             switch (finalRes.Res)
             {
-                case 2008:
+                case GlobalConstants.SERVER_CONNECTION_TIMEOUT:
                     await MostrarMensajeError("No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.");
                     break;
-                case 2007:
+                case GlobalConstants.SERVER_CONNECTION_FAILURE:
                     await MostrarMensajeError("No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.");
                     break;
-                case 2006:
+                case GlobalConstants.NO_INTERNET_DETECTED:
                     await MostrarMensajeError("No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.");
                     break;
-                case 2015:
+                case GlobalConstants.INVALID_ENCRYPTED_VALUE:
                     await MostrarMensajeError("No se pudo grabar la información.\nLos valores de seguridad no corresponden.\nFavor de contactar a su administrador");
                     break;
-                case 2022:
+                case GlobalConstants.INVALID_TABLE_VALUE:
                     await MostrarMensajeError("No se pudo grabar la información.\nLos valores de seguridad no corresponden.\nFavor de contactar a su administrador");
                     break;
-                case 2000:
+                case GlobalConstants.EXCEPTION_AT_SERVER_SIDE:
                     await MostrarMensajeError("No se pudo grabar la información.\nOcurrió un problema del lado del servidor.\nFavor de contactar a su administrador");
                     break;
-                case 2025:
+                case GlobalConstants.INVALID_INPUT_PARAMETER:
                     await MostrarMensajeError("Al menos uno de los valores provistos (Nombre,Apellidos, etc.) excede el tamaño permitido.\nFavor de abreviar y volver a intentar.");
                     break;
-                case 2017:
+                case GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED:
                     await MostrarMensajeError("Este dispositivo no está autorizado para realizar cambios.\nFavor de contactar a su administrador");
                     await ClearUsernameCredentials();
                     await Shell.Current.GoToAsync("//Accesos");
                     break;
-                case 2020:
+                case GlobalConstants.ERROR_CANT_SAVE_DATA:
                     await MostrarMensajeError("No se pudo grabar la información.\nOcurrió un problema del lado del servidor.\nFavor de contactar a su administrador");
                     break;
                 // This result means the server refuses more than 15 guards. An event is logged
                 // before the user is told to delete an existing record.
-                case 2024:
+                case GlobalConstants.MAXIMUM_NUMBER_ACTIVE_RECORDS_REACHED:
                     businessLogic.LogEvent("MaxActiveGuards_15");
                     await MostrarMensajeError("El número máximo de guardias a registrar es de 15.\nFavor de ir a la pantalla anterior para borrar al menos un registro existente para hacer espacio y volver a intentar.");
                     break;
-                case 2021:
+                case GlobalConstants.CANNOT_ENCRYPT_VAL_VALUE:
                     await MostrarMensajeError("No se pudo grabar la información.\nLos valores de seguridad no corresponden.\nFavor de contactar a su administrador");
                     break;
-                case 0:
+                case GlobalConstants.OK:
                     break;
                 default:
                     await MostrarMensajeError("No se pudo grabar la información.\nOcurrió un problema del lado del servidor.\nFavor de contactar a su administrador");

@@ -231,7 +231,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 {
                     return;
                 }
-                if (CheckNetwork() != 0)
+                if (CheckNetwork() != GlobalConstants.OK)
                 {
                     if (pagina == 1)
                     {

@@ -13,6 +13,7 @@ using System.Threading;
 using com.obmevel.fenvimex.Models;
 using System.Text.RegularExpressions;
 using Xamarin.Essentials;
+using com.obmevel.SharedElementsNetCore.Global;
 
 namespace com.obmevel.fenvimex.Views.Login
 {
@@ -161,11 +162,11 @@ namespace com.obmevel.fenvimex.Views.Login
 		private async Task LoginMaster()
 		{
 			int res = await this.Login();
-			if (res == 2016)
+			if (res == GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION)
 			{
 				await Task.Delay(500);
 				res = await this.Login();
-				if (res == 2016)
+				if (res == GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION)
 				{
 					DisplayAlertMessage?.Invoke(this, $"No se puede llamar al servidor.\nVerifique su conexión a Internet e intente de nuevo.");
 				}
@@ -277,21 +278,21 @@ namespace com.obmevel.fenvimex.Views.Login
 				dicParam = new Dictionary<string, string>();
 				dicParam.Add("nombre_error", "FeatureNotSupportedException");
 				dicParam.Add("tipo_error", "GetGeoLocationInfo_falla");
-				res = 2029;
+				res = GlobalConstants.NO_GEOLOCATION_SUPPORTED;
 			}
 			catch (FeatureNotEnabledException)
 			{
 				dicParam = new Dictionary<string, string>();
 				dicParam.Add("nombre_error", "FeatureNotSupportedException");
 				dicParam.Add("tipo_error", "GetGeoLocationInfo_falla");
-				res = 2039;
+				res = GlobalConstants.NO_GEOLOCATION_ENABLED;
 			}
 			catch (PermissionException)
 			{
 				dicParam = new Dictionary<string, string>();
 				dicParam.Add("nombre_error", "PermissionException");
 				dicParam.Add("tipo_error", "GetGeoLocationInfo_falla");
-				res = 2030;
+				res = GlobalConstants.NO_GEOLOCATION_PERMISSION;
 			}
 			catch (Exception ex)
 			{
@@ -521,20 +522,20 @@ namespace com.obmevel.fenvimex.Views.Login
 													IsBusy = false;
 													switch (resLogin.Res)
 													{
-														case 2017:
+														case GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED:
 															await ClearUsernameCredentials();
 															DisplayAlertMessage?.Invoke(this, "Este dispositivo ya no está autorizado.\nFavor de contactar a su administrador");
 															break;
-														case 2006:
+														case GlobalConstants.NO_INTERNET_DETECTED:
 															DisplayAlertMessage?.Invoke(this, "No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.");
 															break;
-														case 2008:
+														case GlobalConstants.SERVER_CONNECTION_TIMEOUT:
 															DisplayAlertMessage?.Invoke(this, "No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.");
 															break;
-														case 2016:
-															res = 2016;
+														case GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION:
+															res = GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION;
 															break;
-														case 2007:
+														case GlobalConstants.SERVER_CONNECTION_FAILURE:
 															DisplayAlertMessage?.Invoke(this, "No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.");
 															break;
 														default:
@@ -548,43 +549,43 @@ namespace com.obmevel.fenvimex.Views.Login
 												IsBusy = false;
 												switch (finalRes.Res)
 												{
-													case 2006:
+													case GlobalConstants.NO_INTERNET_DETECTED:
 														DisplayAlertMessage?.Invoke(this, "No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.");
 														break;
-													case 2008:
+													case GlobalConstants.SERVER_CONNECTION_TIMEOUT:
 														DisplayAlertMessage?.Invoke(this, "No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.");
 														break;
-													case 2000:
+													case GlobalConstants.EXCEPTION_AT_SERVER_SIDE:
 														DisplayAlertMessage?.Invoke(this, "No se pudo registrar el dispositivo con el servidor.\nOcurrió un problema del lado del servidor.\nFavor de contactar a su administrador");
 														break;
-													case 2007:
+													case GlobalConstants.SERVER_CONNECTION_FAILURE:
 														DisplayAlertMessage?.Invoke(this, "No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.");
 														break;
-													case 2032:
+													case GlobalConstants.CANNOT_ENCRYPT_VALIDATON_CODE:
 														DisplayAlertMessage?.Invoke(this, "No se pudo registrar el dispositivo.\nLos valores de seguridad no corresponden.\nFavor de contactar a su administrador");
 														break;
-													case 2033:
+													case GlobalConstants.CANNOT_ASSIGN_VALID_PASSWORD_TO_DEVICE:
 														DisplayAlertMessage?.Invoke(this, "No se pudo registrar el dispositivo ya que no se pudo generar un valor nuevo para la contraseña.\nFavor de contactar a la administración.");
 														break;
-													case 2034:
+													case GlobalConstants.DEVICE_ID_NOT_PREREGISTERED:
 														DisplayAlertMessage?.Invoke(this, "Este dispositivo no ha sido pre-registrado para tener acceso.\nFavor de contactar a la administración para que se realize el pre-registro.");
 														break;
-													case 2053:
+													case GlobalConstants.DEVICE_VALIDATION_CODE_IS_INVALID:
 														DisplayAlertMessage?.Invoke(this, "El código de validación no es correcto.\nFavor de contactar a la administración para obtener el valor correspondiente.");
 														break;
-													case 2035:
+													case GlobalConstants.DEVICE_ID_PREREGISTRATION_IS_NOT_PENDING:
 														DisplayAlertMessage?.Invoke(this, "Este dispositivo ya había sido registrado con anterioridad.\nFavor de contactar a la administración para realizar nuevamente el pre-registro.");
 														break;
-													case 2036:
+													case GlobalConstants.CANNOT_CREATE_DUMMY_PREREGISTRY_FOR_GOOGLE:
 														DisplayAlertMessage?.Invoke(this, "No se pudo realizar el pre-registro de prueba para Google.\nFavor de contactar al desarrollador.");
 														break;
-													case 2037:
+													case GlobalConstants.DEVICE_ID_PREREGISTRATION_HAS_NO_CONDOS:
 														DisplayAlertMessage?.Invoke(this, "No se pudo registrar el dispositivo porque no cuenta con fraccionamientos asociados.\nFavor de contactar a la administración.");
 														break;
-													case 2051:
+													case GlobalConstants.CANNOT_GET_PROPERTIES_LIST:
 														DisplayAlertMessage?.Invoke(this, "No se pudo registrar el dispositivo porque no se pueden leer las propiedades asociadas.\nFavor de contactar a la administración.");
 														break;
-													case 2038:
+													case GlobalConstants.CANNOT_REGISTER_DEVICE:
 														DisplayAlertMessage?.Invoke(this, "No se pudo registrar el dispositivo con el servidor.\nFavor de contactar a la administración.");
 														break;
 													default:
@@ -603,16 +604,16 @@ namespace com.obmevel.fenvimex.Views.Login
 										IsBusy = false;
 										switch (res)
 										{
-											case 2031:
+											case GlobalConstants.MOCK_GEOLOCATION_PROVIDED:
 												DisplayAlertMessage?.Invoke(this, $"La ubicación detectada no coincide con una ubicación real.\nVerifique la configuración de su dispositivo.");
 												break;
-											case 2039:
+											case GlobalConstants.NO_GEOLOCATION_ENABLED:
 												DisplayAlertMessage?.Invoke(this, "El dispositivo no permite obtener su ubicación actual\nVerifique las capacidades de su dispositivo.");
 												break;
-											case 2029:
+											case GlobalConstants.NO_GEOLOCATION_SUPPORTED:
 												DisplayAlertMessage?.Invoke(this, "El dispositivo no permite obtener su ubicación actual\nVerifique las capacidades de su dispositivo.");
 												break;
-											case 2030:
+											case GlobalConstants.NO_GEOLOCATION_PERMISSION:
 												DisplayAlertMessage?.Invoke(this, "El dispositivo no permite obtener su ubicación actual\nVerifique los permisos en la configuración de su dispositivo y vuelva a intentar.");
 												break;
 											default:

@@ -160,7 +160,7 @@ namespace com.obmevel.fenvimex.Views.Login
                 // ValidarVersiones has already navigated to the OS or app update page for 2027 and
                 // 2026. Returning here keeps that navigation from being replaced. Every other
                 // result goes on to SendLogRequest, including 2006 and -1.
-                if (appVersionRes == 2027 || appVersionRes == 2026) //OS o App no soportados
+                if (appVersionRes == (int)ValidateSMSCodeResult.AndroidVerNotSupported || appVersionRes == (int)ValidateSMSCodeResult.AndroidAppVerNeedsUpdate) //OS o App no soportados
                 {
                     //La aplicación no es válida, por lo tanto no es necesario ir a la pantalla principal
                     return;
@@ -333,7 +333,7 @@ namespace com.obmevel.fenvimex.Views.Login
             // stays 2027.
             if (res != (int)ValidateSMSCodeResult.AndroidVerNotSupported)
             {
-                if (1.5f < fappAndroidVer)
+                if (InternalConstants.CURRENT_ANDROID_VERSION < fappAndroidVer)
                 {
                     Dictionary<string, string> _obj = new Dictionary<string, string>();
                     _obj.Add("fappAndroidVer", fappAndroidVer.ToString());

@@ -247,7 +247,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.Fotos
             var assembly = typeof(App).GetTypeInfo().Assembly;
             // The resource name must match the default namespace plus the Resources folder. If it
             // does not match, the stream is null and Load fails inside the swallowed try.
-            var stream = assembly.GetManifestResourceStream("com.obmevel.fenvimex.Resources." + filename);
+            var stream = assembly.GetManifestResourceStream(LocalConstants.MANIFEST_RESOURCES_NAMESPACE + filename);
             return stream;
         }
 

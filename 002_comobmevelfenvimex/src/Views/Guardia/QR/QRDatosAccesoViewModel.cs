@@ -14,6 +14,7 @@ using System.Web;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using com.obmevel.SharedElementsNetCore.Global;
 
 namespace com.obmevel.fenvimex.Views.Guardia.QR
 {
@@ -414,72 +415,72 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
             datosQR?.BorrarMemoriaImagenes();
             datosManual?.BorrarMemoriaImagenes();
-            if (finalRes.Res != 0)
+            if (finalRes.Res != GlobalConstants.OK)
             {
                 IsBusy = false;
             }
             switch (finalRes.Res)
             {
-                case 0:
+                case GlobalConstants.OK:
                     RefreshBitacora = true;
                     RemoveQR();
                     EraseFiles();
                     await MostrarMensaje((tipoAcceso == "ENTRADA" ? "Entrada" : "Salida") + " registrada.\nRegresando al menú principal");
                     await Shell.Current.GoToAsync("//Accesos");
                     break;
-                case 2008:
+                case GlobalConstants.SERVER_CONNECTION_TIMEOUT:
                     await MostrarMensaje("No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.");
                     break;
-                case 2007:
+                case GlobalConstants.SERVER_CONNECTION_FAILURE:
                     await MostrarMensaje("No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.");
                     break;
-                case 2006:
+                case GlobalConstants.NO_INTERNET_DETECTED:
                     await MostrarMensaje("No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.");
                     break;
-                case 2015:
-                case 2021:
-                case 2022:
+                case GlobalConstants.INVALID_ENCRYPTED_VALUE:
+                case GlobalConstants.CANNOT_ENCRYPT_VAL_VALUE:
+                case GlobalConstants.INVALID_TABLE_VALUE:
                     await MostrarMensaje("No se pudo grabar la información.\nLos valores de seguridad no corresponden.\nFavor de contactar a su administrador");
                     break;
-                case 2017:
+                case GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED:
                     await MostrarMensaje("Este dispositivo no está autorizado para realizar cambios.\nFavor de contactar a su administrador");
                     await ClearUsernameCredentials();
                     await Shell.Current.GoToAsync("//Accesos");
                     break;
-                case 2025:
+                case GlobalConstants.INVALID_INPUT_PARAMETER:
                     await MostrarMensaje("Al menos uno de los valores provistos no es válido.\nFavor de revisarlos y volver a intentar.");
                     break;
-                case 2019:
+                case GlobalConstants.ERROR_CANT_SAVE_PHOTO:
                     await MostrarMensaje("No se pudieron grabar las fotografías.\nOcurrió un problema del lado del servidor.\nFavor de contactar a su administrador");
                     break;
-                case 2040:
+                case GlobalConstants.CANNOT_REGISTER_QR_ENTRANCE:
                     await MostrarMensaje("No se pudo registrar el acceso con este código QR.\nFavor de capturar el acceso de forma manual.");
                     break;
-                case 2041:
+                case GlobalConstants.INVALID_LICENCE_PLATES:
                     await MostrarMensaje("Las placas exceden el tamaño permitido.\nFavor de abreviar y volver a intentar.");
                     break;
-                case 2042:
+                case GlobalConstants.INVALID_NUM_TARJETON:
                     await MostrarMensaje("El número de tarjetón excede el tamaño permitido.\nFavor de abreviar y volver a intentar.");
                     break;
-                case 2043:
+                case GlobalConstants.INVALID_CLAVE_CASA:
                     await MostrarMensaje("La propiedad a visitar no corresponde a este fraccionamiento.\nFavor de seleccionarla nuevamente.");
                     break;
-                case 2044:
+                case GlobalConstants.INVALID_VEHICLE_BRAND:
                     await MostrarMensaje("La marca del vehículo excede el tamaño permitido.\nFavor de abreviar y volver a intentar.");
                     break;
-                case 2045:
+                case GlobalConstants.INVALID_VEHICLE_COLOR:
                     await MostrarMensaje("El color del vehículo no es válido.\nFavor de seleccionarlo nuevamente.");
                     break;
-                case 2046:
+                case GlobalConstants.INVALID_NUM_CAJON:
                     await MostrarMensaje("El número de cajón excede el tamaño permitido.\nFavor de abreviar y volver a intentar.");
                     break;
-                case 2047:
+                case GlobalConstants.INVALID_ADDITIONAL_DETAILS:
                     await MostrarMensaje("Los detalles adicionales exceden el tamaño permitido.\nFavor de abreviar y volver a intentar.");
                     break;
-                case 2048:
+                case GlobalConstants.CANT_GET_LOCAL_TIME:
                     await MostrarMensaje("No se pudo obtener la hora local del fraccionamiento.\nFavor de volver a intentar.");
                     break;
-                case 2052:
+                case GlobalConstants.INVALID_TIPO_ACCESO:
                     await MostrarMensaje("El tipo de acceso no es válido.\nFavor de seleccionar peatonal o vehicular.");
                     break;
                 default:

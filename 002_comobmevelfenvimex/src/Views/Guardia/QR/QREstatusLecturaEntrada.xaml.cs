@@ -167,7 +167,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         /// <returns>The Stream for the given sound file.</returns>
         private Stream GetStreamFromFile(string filename)
           => typeof(App).GetTypeInfo().Assembly
-              .GetManifestResourceStream($"com.obmevel.fenvimex.Resources.{filename}");
+              .GetManifestResourceStream(LocalConstants.MANIFEST_RESOURCES_NAMESPACE + filename);
 
         /// <summary>
         /// The navigation task is not awaited, so errors from it are not observed here.

@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using System.Linq;
 using System.Globalization;
 using System.Text;
+using com.obmevel.SharedElementsNetCore.Global;
 
 
 namespace com.obmevel.fenvimex.Views.Guardia.QR
@@ -840,7 +841,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
                     // 2009 is handled exactly like 0. Both go to the valid path, which still
                     // checks the arrears flag.
-                    if (res.Res == 0 || res.Res == 2009)
+                    if (res.Res == GlobalConstants.OK || res.Res == GlobalConstants.QR_CODE_VIGENTE)
                     {
                         await MostrarEstatusVerde(infoQR);
                     }
@@ -852,52 +853,52 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
                         switch (res.Res)
                         {
-                            case -1:
+                            case GlobalConstants.GENERAL_ERROR:
                                 MostrarNoHayDetallesQR("QR sin validar", "No se pueden validar los permisos para consultar códigos QR.\nFavor de validarlo con el administrador del fraccionamiento.", TextAlignment.Start, false);
                                 break;
                             // Result codes 2006 to 2008 all show the no-connection panel. They
                             // differ only in the advice text.
-                            case 2008:   // Sin acceso a internet o no hay comunicación con el servicio web del servidor. 
+                            case GlobalConstants.SERVER_CONNECTION_TIMEOUT:   // Sin acceso a internet o no hay comunicación con el servicio web del servidor. 
                                 MostrarNoHayRed("QR sin validar", "No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.", TextAlignment.Start);
                                 break;
-                            case 2007:
+                            case GlobalConstants.SERVER_CONNECTION_FAILURE:
                                 MostrarNoHayRed("QR sin validar", "No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.", TextAlignment.Start);
                                 break;
-                            case 2006:
+                            case GlobalConstants.NO_INTERNET_DETECTED:
                                 MostrarNoHayRed("QR sin validar", "No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.", TextAlignment.Start);
                                 break;
                             // Errores menores / manejados
-                            case 2015:   // El código qr no existe en el dispositivo
+                            case GlobalConstants.INVALID_ENCRYPTED_VALUE:   // El código qr no existe en el dispositivo
                                 MostrarNoHayDetallesQR("QR inexistente", "El código QR no es válido.", TextAlignment.Center);
                                 break;
-                            case 2000:      // Error al obtener la información de la base de datos
+                            case GlobalConstants.EXCEPTION_AT_SERVER_SIDE:      // Error al obtener la información de la base de datos
                                 MostrarNoHayDetallesQR("QR sin validar", "Ocurrió un error al intentar obtener la información del código QR.", TextAlignment.Start);
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2004:
+                            case GlobalConstants.QR_CODE_FOUND_MULTIPLE_TIMES:
                                 MostrarEstatusAmarillo(res.InternalObject, "QR sin validar", "No se puede establecer el estado del código QR.", TextAlignment.Start);
                                 await MostrarLogoFraccionamiento(res.InternalObject.ClaveFracc, "yellow");
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2003:   // Error de QR de fraccionamiento ajeno
+                            case GlobalConstants.QR_CODE_NOT_FOUND_FOR_THE_GIVEN_FRACC:   // Error de QR de fraccionamiento ajeno
                                 MostrarNoHayDetallesQR("QR erróneo", "El código QR no corresponde a este fraccionamiento.", TextAlignment.Start);
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2001:   // QR de un fraccionamiento no registrado en el dispositivo
+                            case GlobalConstants.DEVICE_DOESNOT_HAVE_ACCESS_TO_FRACC:   // QR de un fraccionamiento no registrado en el dispositivo
                                 MostrarNoHayDetallesQR("QR inválido", "El código QR no corresponde a ningún fraccionamiento registrado en este dispositivo.", TextAlignment.Start);
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2017:
+                            case GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED:
                                 MostrarNoHayDetallesQR("QR sin validar", "Este dispositivo no tiene permisos para consultar códigos QR.\nFavor de validarlo con el administrador del fraccionamiento.", TextAlignment.Start, false);
                                 // Besides showing the message, this result clears the stored user
                                 // credentials.
                                 await ClearUsernameCredentials();
                                 break;
-                            case 2016:      // Error debido a que el servicio web no envió la información del código QR. 
+                            case GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION:      // Error debido a que el servicio web no envió la información del código QR. 
                                 MostrarNoHayDetallesQR("QR sin validar", "Ocurrió un error al intentar obtener la información del código QR.\nRegresar a la pantalla anterior y volver a intentar escanearlo.", TextAlignment.Start);
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2005:
+                            case GlobalConstants.QR_CODE_UNDETERMINED_STATUS:
                                 MostrarEstatusRojo(res.InternalObject, "QR Indeterminado", "No se puede determinar el estado de este código QR.", TextAlignment.Start, -1);
                                 if (res.InternalObject != null && !string.IsNullOrEmpty(res.InternalObject.ClaveFracc))
                                 {
@@ -905,7 +906,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                                 }
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2010:   // QR vencido
+                            case GlobalConstants.QR_CODE_VENCIDO:   // QR vencido
                                 // StrValidoHastaFechaLocal is parsed with a 24-hour H:mm:ss time
                                 // and shown back in 12-hour form, so a time of 14:05:00 is shown
                                 // as 02:05 PM. If the text does not match, a generic expired
@@ -922,12 +923,12 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                                 await MostrarLogoFraccionamiento(res.InternalObject.ClaveFracc, "yellow");
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2011:   // QR Borrado
+                            case GlobalConstants.QR_CODE_BORRADO:   // QR Borrado
                                 MostrarEstatusRojo(res.InternalObject, "QR Borrado", "Este código QR fue borrado por el residente.", TextAlignment.Start, -1);
                                 await MostrarLogoFraccionamiento(res.InternalObject.ClaveFracc, "red");
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2013:   // QR fuera de horario
+                            case GlobalConstants.QR_CODE_FUERA_HORARIO:   // QR fuera de horario
                                 // The message always lists the allowed days. The hour range is
                                 // appended only when both date strings parse; otherwise the
                                 // message ends after the days.
@@ -949,12 +950,12 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                                 MostrarEstatusRojo(res.InternalObject, "QR Fuera de horario", mensaje, TextAlignment.Start, -2);
                                 await MostrarLogoFraccionamiento(res.InternalObject.ClaveFracc, "red");
                                 break;
-                            case 2012:   // QR inactivo
+                            case GlobalConstants.QR_CODE_INACTIVO:   // QR inactivo
                                 MostrarEstatusRojo(res.InternalObject, "QR Inactivo", "Este código QR ha sido desactivado por el residente.", TextAlignment.Start, -1);
                                 await MostrarLogoFraccionamiento(res.InternalObject.ClaveFracc, "red");
                                 break;
                             // -------------------------------------------------------------------------
-                            case 2014:
+                            case GlobalConstants.QR_CODE_USADO:
                                 MostrarEstatusAmarillo(res.InternalObject, "QR Usado previamente", "Este código QR ya fue usado anteriormente.", TextAlignment.Start);
                                 await MostrarLogoFraccionamiento(res.InternalObject.ClaveFracc, "yellow");
                                 break;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Web;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using com.obmevel.SharedElementsNetCore.Global;
 
 namespace com.obmevel.fenvimex.Views.Guardia.QR
 {
@@ -403,7 +404,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                     // Res 0 and 2009 are handled as valid before the switch. 2004, 2005 and
                     // 2010–2014 reach the same green path inside it. All of these still end in
                     // NoQRCodeDetected when the returned object is null or has an empty QR.
-                    if (result.Res == 0 || result.Res == 2009)
+                    if (result.Res == GlobalConstants.OK || result.Res == GlobalConstants.QR_CODE_VIGENTE)
                     {
                         await MostrarEstatusVerde(infoQR);
                     }
@@ -416,77 +417,77 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
 
                         switch (result.Res)
                         {
-                            case -1:
+                            case GlobalConstants.GENERAL_ERROR:
                                 // Permission failures pass false for the button flag, so no action
                                 // buttons appear, unlike the other no-details cases.
                                 MostrarNoHayDetallesQR("QR sin validar", "No se pueden validar los permisos para consultar códigos QR.\nFavor de validarlo con el administrador del fraccionamiento.", TextAlignment.Start, false);
                                 break;
 
-                            case 2000:
+                            case GlobalConstants.EXCEPTION_AT_SERVER_SIDE:
                                 MostrarNoHayDetallesQR("QR sin validar", "Ocurrió un error al intentar obtener la información del código QR.", TextAlignment.Start);
                                 break;
 
-                            case 2001:
+                            case GlobalConstants.DEVICE_DOESNOT_HAVE_ACCESS_TO_FRACC:
                                 MostrarNoHayDetallesQR("QR inválido", "El código QR no corresponde a ningún fraccionamiento registrado en este dispositivo.", TextAlignment.Start);
                                 break;
 
-                            case 2003:
+                            case GlobalConstants.QR_CODE_NOT_FOUND_FOR_THE_GIVEN_FRACC:
                                 MostrarNoHayDetallesQR("QR erróneo", "El código QR no corresponde a este fraccionamiento.", TextAlignment.Start);
                                 break;
 
-                            case 2004:
+                            case GlobalConstants.QR_CODE_FOUND_MULTIPLE_TIMES:
 
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2005:
+                            case GlobalConstants.QR_CODE_UNDETERMINED_STATUS:
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2006:
+                            case GlobalConstants.NO_INTERNET_DETECTED:
                                 // Codes 2006–2008 are connectivity failures. They use the
                                 // no-network layout, which never shows buttons and also makes
                                 // StkNoInternetVisible true.
                                 MostrarNoHayRed("QR sin validar", "No hay conexión a Internet.\nVerifique los parámetros de red - WiFi de su dispositivo.", TextAlignment.Start);
                                 break;
 
-                            case 2007:
+                            case GlobalConstants.SERVER_CONNECTION_FAILURE:
                                 MostrarNoHayRed("QR sin validar", "No se puede contactar al servidor.\nVerifique su conexión a Internet y/o los parámetros de red - WiFi del dispositivo.", TextAlignment.Start);
                                 break;
 
-                            case 2008:
+                            case GlobalConstants.SERVER_CONNECTION_TIMEOUT:
                                 MostrarNoHayRed("QR sin validar", "No se puede contactar al servidor.\nVerifique los parámetros de red / WiFi del dispositivo.", TextAlignment.Start);
                                 break;
 
-                            case 2010:
+                            case GlobalConstants.QR_CODE_VENCIDO:
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2011:
+                            case GlobalConstants.QR_CODE_BORRADO:
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2012:
+                            case GlobalConstants.QR_CODE_INACTIVO:
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2013:
+                            case GlobalConstants.QR_CODE_FUERA_HORARIO:
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2014:
+                            case GlobalConstants.QR_CODE_USADO:
                                 await MostrarEstatusVerde(infoQR);
                                 break;
 
-                            case 2015:
+                            case GlobalConstants.INVALID_ENCRYPTED_VALUE:
                                 MostrarNoHayDetallesQR("QR inexistente", "El código QR no es válido.", TextAlignment.Center);
                                 break;
 
-                            case 2016:
+                            case GlobalConstants.SERVER_CANNOT_CALL_REST_FUNCTION:
                                 MostrarNoHayDetallesQR("QR sin validar", "Ocurrió un error al intentar obtener la información del código QR.\nRegresar a la pantalla anterior y volver a intentar escanearlo.", TextAlignment.Start);
                                 break;
 
-                            case 2017:
+                            case GlobalConstants.DEVICE_IS_NO_LONGER_AUTHORIZED:
                                 MostrarNoHayDetallesQR("QR sin validar", "Este dispositivo no tiene permisos para consultar códigos QR.\nFavor de validarlo con el administrador del fraccionamiento.", TextAlignment.Start, false);
                                 // A device without QR permission also has its stored username
                                 // credentials cleared. The message is shown first, then the await
