@@ -87,8 +87,8 @@ namespace com.obmevel.fenvimex.DB
         {
             try
             {
-                var guard = await ObtenerLimitesVersionApp(valores.OSSystem);
-                if (guard != null)
+                var existente = await ObtenerLimitesVersionApp(valores.OSSystem);
+                if (existente != null)
                 {
                     return await Database.UpdateAsync(valores);
                 }
@@ -267,7 +267,7 @@ namespace com.obmevel.fenvimex.DB
         /// </summary>
         public async Task<int> ActualizarPropiedades(string claveFracc, Dictionary<string, com.obmevel.SharedElementsNetCore.Containers.PropiedadesContainer> propiedades)
         {
-            int tk = 0;
+            int registrosAfectados = 0;
             bool flagUpdate = false;
 
             try
@@ -289,7 +289,7 @@ namespace com.obmevel.fenvimex.DB
                             newProp.IDPropiedad = propiedades[name].IDPropiedad;
                             newProp.NombrePropiedad = propiedades[name].NombrePropiedad;
                             newProp.EstatusMorosidad = propiedades[name].EstatusMorosidad;
-                            tk += await Database.InsertAsync(newProp);
+                            registrosAfectados += await Database.InsertAsync(newProp);
                         }
                     }
 
@@ -318,7 +318,7 @@ namespace com.obmevel.fenvimex.DB
                     // unchanged data causes no writes.
                     if (flagUpdate)
                     {
-                        tk += await Database.UpdateAllAsync(lst, true);
+                        registrosAfectados += await Database.UpdateAllAsync(lst, true);
                     }
                 }
             }
@@ -326,10 +326,10 @@ namespace com.obmevel.fenvimex.DB
             {
                 // Writes already done before the exception are kept, but the count reported to the
                 // caller becomes 0.
-                tk = 0;
+                registrosAfectados = 0;
             }
 
-            return tk;
+            return registrosAfectados;
         }
 
         public async Task<List<PropiedadesTableDB>> ObtenerPropiedadesCondominio(string claveFracc)

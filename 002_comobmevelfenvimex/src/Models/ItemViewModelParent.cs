@@ -178,10 +178,10 @@ namespace com.obmevel.fenvimex.Models
 				// Cached guard records, units, communities and base dates are deleted in this
 				// order. The first failure stops the remaining deletions and is logged with its
 				// message.
-				var resp = await db.BorrarTodosRegistrosGuardias();    
-				var resp2 = await db.DeleteTablePropiedades();    
-				var resp3 = await db.DeleteTableFraccionamientos();    
-				var resp4 = await db.DeleteTableFechasBase();
+				await db.BorrarTodosRegistrosGuardias();    
+				await db.DeleteTablePropiedades();    
+				await db.DeleteTableFraccionamientos();    
+				await db.DeleteTableFechasBase();
 			}                                            
 			catch (Exception ex)                         
 			{                                            
@@ -1731,15 +1731,15 @@ namespace com.obmevel.fenvimex.Models
             #endregion
             try
             {
-                var result2 = await businessLogic.SendLoginRequest(username, password);
+                var logResp = await businessLogic.SendLoginRequest(username, password);
 
-                if (result2.ServiceResp.Code == 0)
+                if (logResp.ServiceResp.Code == 0)
                 {
-                    if (result2.ServiceResp.MobileServiceAuthenticationToken != null)
+                    if (logResp.ServiceResp.MobileServiceAuthenticationToken != null)
                     {
                         if (dicProps != null)
                         {
-                            dicProps["fenvimexPermisosPantallas"] = result2.PermisosPantallas;
+                            dicProps["fenvimexPermisosPantallas"] = logResp.PermisosPantallas;
                             dicProps["fenvimexusr"] = username;
                             // The password goes to SecureStorage, and any plain copy in Properties
                             // is removed afterwards. If SetAsync throws, the generic catch returns
@@ -1749,9 +1749,9 @@ namespace com.obmevel.fenvimex.Models
                             dicProps.Remove("fenvimexpwd");
 
                             // An empty Tabla leaves any previously stored value in place.
-                            if (!string.IsNullOrEmpty(result2.Tabla))
+                            if (!string.IsNullOrEmpty(logResp.Tabla))
                             {
-                                dicProps["fenvimextabla"] = result2.Tabla;
+                                dicProps["fenvimextabla"] = logResp.Tabla;
                             }
                             
 
@@ -1763,7 +1763,7 @@ namespace com.obmevel.fenvimex.Models
 
                 // This wraps the server reply even when its code is not 0, so callers read the
                 // failure code from Res and can still inspect InternalObject.
-                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = result2, Res = result2.ServiceResp.Code };
+                result = new GeneralResult<LoginRequestFirstTimeContainer> { InternalObject = logResp, Res = logResp.ServiceResp.Code };
 
             }
             catch (MobileServiceInvalidOperationException ex)

@@ -328,7 +328,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 var guardiaDB = await pdb.ObtenerGuardia(guardiaActivo);
                 if (guardiaDB != null)
                 {
-                    StringBuilder selfName = new StringBuilder();
+                    StringBuilder nombreCompleto = new StringBuilder();
 
                     if (!string.IsNullOrEmpty(guardiaDB.SmallProfilePicture64B))
                     {
@@ -349,28 +349,28 @@ namespace com.obmevel.fenvimex.Views.Guardia
                         // trimmed.
                         if (!guardiaDB.Nombre.ToUpper().Contains("N/D"))
                         {
-                            selfName.Append(guardiaDB.Nombre);
-                            selfName.Append(" ");
+                            nombreCompleto.Append(guardiaDB.Nombre);
+                            nombreCompleto.Append(" ");
                         }
                     }
                     if (!string.IsNullOrEmpty(guardiaDB.ApellidoPaterno))
                     {
                         if (!guardiaDB.ApellidoPaterno.ToUpper().Contains("N/D"))
                         {
-                            selfName.Append(guardiaDB.ApellidoPaterno);
-                            selfName.Append(" ");
+                            nombreCompleto.Append(guardiaDB.ApellidoPaterno);
+                            nombreCompleto.Append(" ");
                         }
                     }
                     if (!string.IsNullOrEmpty(guardiaDB.ApellidoMaterno))
                     {
                         if (!guardiaDB.ApellidoMaterno.ToUpper().Contains("N/D"))
                         {
-                            selfName.Append(guardiaDB.ApellidoMaterno);
-                            selfName.Append(" ");
+                            nombreCompleto.Append(guardiaDB.ApellidoMaterno);
+                            nombreCompleto.Append(" ");
                         }
                     }
 
-                    NombreGuardia = selfName.ToString().TrimEnd();
+                    NombreGuardia = nombreCompleto.ToString().TrimEnd();
                 }
                 else
                 {

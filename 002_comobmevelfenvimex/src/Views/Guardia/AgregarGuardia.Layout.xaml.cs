@@ -31,7 +31,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE74A",
-                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
+                    FontFamily = (OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = 25,
                     Color = (Color)recursos["CommonTextColor"]
                 }
@@ -143,7 +143,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE708",
-                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
+                    FontFamily = (OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = 30,
                     Color = (Color)recursos["CommonTextColor"]
                 }
@@ -309,7 +309,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE72E",
-                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
+                    FontFamily = (OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                     Color = (Color)recursos["FontColorGreen"]
                 }
@@ -329,7 +329,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE76B",
-                    FontFamily = (string)(OnPlatform<string>)recursos["SyncFontIcons"],
+                    FontFamily = (OnPlatform<string>)recursos["SyncFontIcons"],
                     Size = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
                     Color = (Color)recursos["FontColorRed"]
                 }

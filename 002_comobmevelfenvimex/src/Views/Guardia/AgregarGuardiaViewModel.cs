@@ -289,9 +289,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 {
                     MostrarErrorFoto = false;
                 }
-                bool procCamera = MediaPicker.IsCaptureSupported;
-
-                if (procCamera)
+                if (MediaPicker.IsCaptureSupported)
                 {
                     try
                     {
@@ -400,9 +398,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
 
                     // The keyboard is dismissed first so a pending edit commits its value to the
                     // bound properties before validation reads them.
-                    ForceKeyboardDismissalService container = new ForceKeyboardDismissalService();
-
-                    container.DismissKeyboard();
+                    new ForceKeyboardDismissalService().DismissKeyboard();
 
                     // The photo is re-read from the file the camera page wrote, not taken from
                     // ImgSrc. It only becomes part of the record if the file still exists at the
@@ -803,9 +799,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
         /// </summary>
         void CancelarRegistro()
         {            
-            ForceKeyboardDismissalService container = new ForceKeyboardDismissalService();
-
-            container.DismissKeyboard();
+            new ForceKeyboardDismissalService().DismissKeyboard();
 
             CancelarProceso?.Invoke(this, null);
         }

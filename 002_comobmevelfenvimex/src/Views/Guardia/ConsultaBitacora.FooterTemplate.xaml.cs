@@ -31,7 +31,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                 TextColor = (Color)Application.Current.Resources["CommonTextColor"],
                                 ImageSource = new FontImageSource() {
                                     Glyph = "\uE72E",
-                                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["SyncFontIcons"],
+                                    FontFamily = (OnPlatform<string>)Application.Current.Resources["SyncFontIcons"],
                                     Size = (double)new FontSizeConverter().ConvertFromInvariantString("Large"),
                                     Color = (Color)Application.Current.Resources["FontColorGreen"]
                                 }
@@ -54,7 +54,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                                 TextColor = (Color)Application.Current.Resources["CommonTextColor"],
                                 ImageSource = new FontImageSource() {
                                     Glyph = "\uE76B",
-                                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["SyncFontIcons"],
+                                    FontFamily = (OnPlatform<string>)Application.Current.Resources["SyncFontIcons"],
                                     Size = (double)new FontSizeConverter().ConvertFromInvariantString("Large"),
                                     Color = (Color)Application.Current.Resources["FontColorRed"]
                                 }

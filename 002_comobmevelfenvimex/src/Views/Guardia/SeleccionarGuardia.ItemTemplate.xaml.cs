@@ -44,14 +44,14 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 // leaves 5 above and 5 below.
                 gridRenglon.RowDefinitions.Add(new RowDefinition { Height = new GridLength(50, GridUnitType.Absolute) });
 
-                Grid graFondo = new Grid
+                Grid gridSeleccionarGuardia = new Grid
                 {
                     VerticalOptions = LayoutOptions.Center
                 };
-                Grid.SetColumn(graFondo, 0);
+                Grid.SetColumn(gridSeleccionarGuardia, 0);
 
-                graFondo.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-                graFondo.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40, GridUnitType.Absolute) });
+                gridSeleccionarGuardia.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                gridSeleccionarGuardia.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40, GridUnitType.Absolute) });
 
                 Button botonSeleccionarGuardia = new Button();
                 Grid.SetRow(botonSeleccionarGuardia, 0);
@@ -70,8 +70,8 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 botonSeleccionarGuardia.SetBinding(VisualElement.BackgroundColorProperty, "BotonColor");
                 botonSeleccionarGuardia.TextColor = (Color)ObtenerRecurso("CommonTextColor");
 
-                graFondo.Children.Add(botonSeleccionarGuardia);
-                gridRenglon.Children.Add(graFondo);
+                gridSeleccionarGuardia.Children.Add(botonSeleccionarGuardia);
+                gridRenglon.Children.Add(gridSeleccionarGuardia);
 
                 BoxView boxview1 = new BoxView
                 {
@@ -132,7 +132,7 @@ namespace com.obmevel.fenvimex.Views.Guardia
                 botonBorrarGuardia.ImageSource = new FontImageSource
                 {
                     Glyph = "\uE736",
-                    FontFamily = (string)(OnPlatform<string>)ObtenerRecurso("SyncFontIcons"),
+                    FontFamily = (OnPlatform<string>)ObtenerRecurso("SyncFontIcons"),
                     Size = 20,
                     Color = (Color)ObtenerRecurso("FontColorRedish")
                 };

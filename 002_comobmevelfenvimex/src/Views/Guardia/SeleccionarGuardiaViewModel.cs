@@ -425,22 +425,22 @@ namespace com.obmevel.fenvimex.Views.Guardia
             }
         }
         /// <summary>
-        /// Reads the token from "fenvimextabla", or uses an empty string if it is absent. It
+        /// Reads the table from "fenvimextabla", or uses an empty string if it is absent. It
         /// shows a message for every code except OK and DatoNoLocalizado, and returns the result
         /// unchanged so the caller decides what to do with the cache.
         /// </summary>
         private async Task<GeneralResult<List<GuardiasContainer>>> CargarDatosGuardias()
         {
-            string token = string.Empty;
+            string tabla = string.Empty;
             IDictionary<string, object> properties = Xamarin.Forms.Application.Current.Properties;
             if (properties != null)
             {
                 if (properties.ContainsKey("fenvimextabla"))
                 {
-                    token = (string)properties["fenvimextabla"];
+                    tabla = (string)properties["fenvimextabla"];
                 }
             }
-            GeneralResult<List<GuardiasContainer>> finalRes = await ExecuteFunction<List<GuardiasContainer>, string>(businessLogic.CargarDatosGuardias, token);
+            GeneralResult<List<GuardiasContainer>> finalRes = await ExecuteFunction<List<GuardiasContainer>, string>(businessLogic.CargarDatosGuardias, tabla);
             #region Check general response for basic errors
             switch (finalRes.Res)
             {
@@ -507,16 +507,16 @@ namespace com.obmevel.fenvimex.Views.Guardia
         /// </summary>
         private async Task<int> BorrarDatosGuardia(string IdGuardia)
         {
-            string token = string.Empty;
+            string tabla = string.Empty;
             IDictionary<string, object> properties = Xamarin.Forms.Application.Current.Properties;
             if (properties != null)
             {
                 if (properties.ContainsKey("fenvimextabla"))
                 {
-                    token = (string)properties["fenvimextabla"];
+                    tabla = (string)properties["fenvimextabla"];
                 }
             }
-            GeneralResult<string> finalRes = await ExecuteFunction<string, string, string>(businessLogic.BorrarGuardia, IdGuardia, token);
+            GeneralResult<string> finalRes = await ExecuteFunction<string, string, string>(businessLogic.BorrarGuardia, IdGuardia, tabla);
             #region Check general response for basic errors
             // Any failure clears the busy indicator before the message is awaited. BorrarGuardia's
             // finally resets it again either way.

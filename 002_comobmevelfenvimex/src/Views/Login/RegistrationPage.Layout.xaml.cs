@@ -261,7 +261,7 @@ namespace com.obmevel.fenvimex.Views.Login
                 ImageSource = new FontImageSource
                 {
                     Glyph = "\uE726",
-                    FontFamily = (string)(OnPlatform<string>)GetResource("SyncFontIcons"),
+                    FontFamily = (OnPlatform<string>)GetResource("SyncFontIcons"),
                     Size = 30,
                     Color = (Color)GetResource("CommonTextColor")
                 }

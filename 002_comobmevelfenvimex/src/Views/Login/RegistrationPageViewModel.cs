@@ -24,7 +24,7 @@ namespace com.obmevel.fenvimex.Views.Login
 		private string valorConf1, valorConf2, valorConf3, valorConf4, dvConf, codigoValidacion;
 		private bool mostrarErrorCodigo, mostrarBoton, isBusy;
 
-		private const string specialCharacters = "abcdefABCDEF0123456789";
+		private const string caracteresHexadecimales = "abcdefABCDEF0123456789";
 		public CancellationTokenSource Cts { get; set; }
 		public EventHandler<string> DisplayAlertMessage;
 		/// <summary>
@@ -182,7 +182,7 @@ namespace com.obmevel.fenvimex.Views.Login
 			}
 			codigoValidacion = val.ToUpperInvariant();
 
-			bool check = val.ToCharArray().All(x => specialCharacters.Contains(x));
+			bool check = val.ToCharArray().All(x => caracteresHexadecimales.Contains(x));
 			if (check && MostrarErrorCodigo)
 				MostrarErrorCodigo = false;
 			string newValor = check ? codigoValidacion : val.Remove(val.Length - 1);
@@ -376,7 +376,7 @@ namespace com.obmevel.fenvimex.Views.Login
 							break;
 						}
 
-						FraccionamientosTableDB fracciostablaDB = new FraccionamientosTableDB
+						FraccionamientosTableDB fraccTablaDB = new FraccionamientosTableDB
 						{
 							ClaveFraccionamiento = condo,
 							NombreFraccionamiento = fraccContainer.NombreFraccionamiento,
@@ -384,9 +384,9 @@ namespace com.obmevel.fenvimex.Views.Login
 						};
 						if (fraccContainer.LogoImage != null)
 						{
-							fracciostablaDB.Logo = Convert.ToBase64String(fraccContainer.LogoImage);
+							fraccTablaDB.Logo = Convert.ToBase64String(fraccContainer.LogoImage);
 						}
-						if (await db.GuardadRegistroFraccionamientos(fracciostablaDB) == 0)
+						if (await db.GuardadRegistroFraccionamientos(fraccTablaDB) == 0)
 						{
 							await db.DeleteTableFraccionamientos();
 							await db.DeleteTablePropiedades();
@@ -687,16 +687,16 @@ namespace com.obmevel.fenvimex.Views.Login
 					username = (string)appProperties["fenvimexusr"];
 					if (!string.IsNullOrEmpty(username))
 					{
-						int mod4 = username.Length / 4;
+						int largoParte = username.Length / 4;
 						int resto = username.Length % 4;
 						int inicio = 0;
-						ValorConf1 = username.Substring(inicio, mod4);
-						inicio += mod4;
-						ValorConf2 = username.Substring(inicio, mod4);
-						inicio += mod4;
-						ValorConf3 = username.Substring(inicio, mod4);
-						inicio += mod4;
-						ValorConf4 = username.Substring(inicio, mod4 + resto);
+						ValorConf1 = username.Substring(inicio, largoParte);
+						inicio += largoParte;
+						ValorConf2 = username.Substring(inicio, largoParte);
+						inicio += largoParte;
+						ValorConf3 = username.Substring(inicio, largoParte);
+						inicio += largoParte;
+						ValorConf4 = username.Substring(inicio, largoParte + resto);
 						DVConf = CheckDigits.CalculateAlphanumericCheckDigit(username, true).ToLower();
 						CodigoValidacion = string.Empty;
 					}

@@ -209,8 +209,7 @@ namespace com.obmevel.fenvimex.Views.Login
                 if (appVersionTableDB != null && appVersionTableDB.RefreshUTCTime > System.DateTime.UtcNow)
                 {
                     //Paso 2.1: Validar las versiones obtenidas, informar si se presenta alguna necesidad de actualizar la app
-                    int localresVersiones = await ValidarVersiones(appVersionTableDB.MinOsVersion, appVersionTableDB.AppVersion, appVersionTableDB.LinkStore);
-                    res = localresVersiones;
+                    res = await ValidarVersiones(appVersionTableDB.MinOsVersion, appVersionTableDB.AppVersion, appVersionTableDB.LinkStore);
                     flagLlamarServidor = false;
                 }
             }
@@ -233,8 +232,7 @@ namespace com.obmevel.fenvimex.Views.Login
                     }
 
                     //Paso 1: Determinar la URL del Web Service 
-                    int tmpServer = businessLogic.CheckServerName();
-                    if (tmpServer != 0)
+                    if (businessLogic.CheckServerName() != 0)
                     {
                         // Any nonzero result from CheckServerName also gives 2006 and skips the
                         // server query.
@@ -317,11 +315,11 @@ namespace com.obmevel.fenvimex.Views.Login
             // caught by the caller.
             if (versionOS.CompareTo(minOSVersion) < 0)
             {
-                Dictionary<string, string> _obj = new Dictionary<string, string>();
-                _obj.Add("versionOS", versionOS.ToString());
-                _obj.Add("versionSupportedOS", minOSVersion.ToString());
-                _obj.Add("minSupportedAndroidVersion", minSupportedAndroidVersion);
-                businessLogic.LogEvent("AndroidVerNotSupported", _obj);
+                Dictionary<string, string> dicParam = new Dictionary<string, string>();
+                dicParam.Add("versionOS", versionOS.ToString());
+                dicParam.Add("versionSupportedOS", minOSVersion.ToString());
+                dicParam.Add("minSupportedAndroidVersion", minSupportedAndroidVersion);
+                businessLogic.LogEvent("AndroidVerNotSupported", dicParam);
 
                 // Deleting the cached limits makes the next start ask the server again instead of
                 // reusing the row that failed.
@@ -335,10 +333,10 @@ namespace com.obmevel.fenvimex.Views.Login
             {
                 if (InternalConstants.CURRENT_ANDROID_VERSION < fappAndroidVer)
                 {
-                    Dictionary<string, string> _obj = new Dictionary<string, string>();
-                    _obj.Add("fappAndroidVer", fappAndroidVer.ToString());
-                    _obj.Add("currentAndroidMobileVersion", currentAndroidMobileVersion);
-                    businessLogic.LogEvent("AndroidAppVerNeedsUpdate", _obj);
+                    Dictionary<string, string> dicParam = new Dictionary<string, string>();
+                    dicParam.Add("fappAndroidVer", fappAndroidVer.ToString());
+                    dicParam.Add("currentAndroidMobileVersion", currentAndroidMobileVersion);
+                    businessLogic.LogEvent("AndroidAppVerNeedsUpdate", dicParam);
 
                     appLink = storeLink;
                     // The cache is cleared for the same reason as above, so the update state is

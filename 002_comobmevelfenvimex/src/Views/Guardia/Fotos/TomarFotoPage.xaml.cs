@@ -231,8 +231,8 @@ namespace com.obmevel.fenvimex.Views.Guardia.Fotos
             try
             {
                 var player = CrossSimpleAudioPlayer.Current;
-                var audioFilePath = GetStreamFromFile("camerashutter.mp3");
-                if (player.Load(audioFilePath))
+                var audioStream = GetStreamFromFile("camerashutter.mp3");
+                if (player.Load(audioStream))
                 {
                     player.Play();
                 }
@@ -247,8 +247,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.Fotos
             var assembly = typeof(App).GetTypeInfo().Assembly;
             // The resource name must match the default namespace plus the Resources folder. If it
             // does not match, the stream is null and Load fails inside the swallowed try.
-            var stream = assembly.GetManifestResourceStream(LocalConstants.MANIFEST_RESOURCES_NAMESPACE + filename);
-            return stream;
+            return assembly.GetManifestResourceStream(LocalConstants.MANIFEST_RESOURCES_NAMESPACE + filename);
         }
 
         private void CameraView_OnAvailable(object sender, bool e)

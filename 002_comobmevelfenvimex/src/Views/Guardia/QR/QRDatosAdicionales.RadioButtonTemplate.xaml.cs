@@ -9,7 +9,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR {
     
     public partial class QRDatosAdicionales {
         
-        private View CreateTipoVisitaRadioButtonTemplate() {
+        private View CreateTipoVisitaRadioButtonContent() {
             var circulo = new Ellipse {
                 Style = (Style)FindStaticResource("EllipseRadioButtonStyle"),
                 HeightRequest = 18d,

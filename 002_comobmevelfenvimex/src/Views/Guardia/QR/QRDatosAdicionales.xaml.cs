@@ -19,7 +19,7 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         {
             InitializeComponent();
             foreach (var radio in stackTipoAcceso.Children.OfType<RadioButton>())
-                radio.ControlTemplate = new ControlTemplate(CreateTipoVisitaRadioButtonTemplate);
+                radio.ControlTemplate = new ControlTemplate(CreateTipoVisitaRadioButtonContent);
             // The view model comes from the BindingContext that InitializeComponent sets. It must
             // run first, or the handler wiring below has no target.
             this.viewModel = base.BindingContext as QRDatosAdicionalesViewModel;

@@ -95,9 +95,9 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
             {
                 // The special characters are dropped wherever they are; setting Text here raises
                 // this handler again with the shortened value.
-                bool match = e.NewTextValue.ToCharArray().All(x => !specialCharacters.Contains(x));
+                bool isValid = e.NewTextValue.ToCharArray().All(x => !specialCharacters.Contains(x));
 
-                (sender as Entry).Text = match ? e.NewTextValue.ToUpperInvariant() : string.Concat(e.NewTextValue.Where(x => !specialCharacters.Contains(x)));
+                (sender as Entry).Text = isValid ? e.NewTextValue.ToUpperInvariant() : string.Concat(e.NewTextValue.Where(x => !specialCharacters.Contains(x)));
             }
         }
     }

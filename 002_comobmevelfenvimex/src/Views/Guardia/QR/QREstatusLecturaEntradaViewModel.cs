@@ -501,11 +501,10 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         {
             blAccessoPermitido = pblAccessoPermitido;
 
-            Style tempStyle = new Style(typeof(Grid))
+            StyleCirculoTipoVisitante = new Style(typeof(Grid))
             {
                 BaseResourceKey = "FillElipseEstatusRed",
             };
-            StyleCirculoTipoVisitante = tempStyle;
 
             QRAccessStatusValue = estatus;
             EstadoRojoDatos = mensaje;
@@ -529,11 +528,10 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         {
             blAccessoPermitido = -2;
 
-            Style tempStyle = new Style(typeof(Grid))
+            StyleCirculoTipoVisitante = new Style(typeof(Grid))
             {
                 BaseResourceKey = "FillElipseEstatusYellow",
             };
-            StyleCirculoTipoVisitante = tempStyle;
 
             QRAccessStatusValue = estatus;
             EstadoAmarilloDatos = mensaje;
@@ -570,14 +568,12 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                 // with buttons, so the guard decides instead of being sent on automatically.
                 if (Moroso)
                 {
-                    Style tempStyle = new Style(typeof(Grid))
+                    blAccessoPermitido = -2;
+
+                    StyleCirculoTipoVisitante = new Style(typeof(Grid))
                     {
                         BaseResourceKey = "FillElipseEstatusGreen",
                     };
-
-                    blAccessoPermitido = -2;
-
-                    StyleCirculoTipoVisitante = tempStyle;
 
                     QRAccessStatusValue = "QR Válido";
                     EstadoAmarilloDatos = "La propiedad presenta morosidad";
@@ -595,11 +591,10 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
                 }
                 else
                 {
-                    Style tempStyle = new Style(typeof(Grid))
+                    StyleCirculoTipoVisitante = new Style(typeof(Grid))
                     {
                         BaseResourceKey = "FillElipseEstatusGreen",
                     };
-                    StyleCirculoTipoVisitante = tempStyle;
 
                     QRAccessStatusValue = "QR Válido";
                     CategoriaQR = data.StrTipoVisitante;
@@ -644,11 +639,10 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         {
             blAccessoPermitido = -1;
 
-            Style tempStyle = new Style(typeof(Grid))
+            StyleCirculoTipoVisitante = new Style(typeof(Grid))
             {
                 BaseResourceKey = "FillElipseEstatusRed",
             };
-            StyleCirculoTipoVisitante = tempStyle;
 
             QRAccessStatusValue = "Sin datos";
             TituloEstadoNoHayDatos = estatus;
@@ -668,11 +662,10 @@ namespace com.obmevel.fenvimex.Views.Guardia.QR
         /// </summary>
         private void MostrarNoHayRed(string estatus, string mensaje, TextAlignment txtAl)
         {
-            Style tempStyle = new Style(typeof(Grid))
+            StyleCirculoTipoVisitante = new Style(typeof(Grid))
             {
                 BaseResourceKey = "FillElipseEstatusRed",
             };
-            StyleCirculoTipoVisitante = tempStyle;
 
             QRAccessStatusValue = "Sin conexión";
             TituloEstadoNoHayDatos = estatus;
